@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// It holds no members yet.
+/// </summary>
+public static class LCommon
+{
+
+}

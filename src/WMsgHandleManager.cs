@@ -1,0 +1,10 @@
+using UnityEngine;
+using Protocol;
+
+/// <summary>
+/// 消息处理管理
+/// </summary>
+public class WMsgHandleManager : WLogicManager 
+{
+
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Keys are probably stored by their enum names, so renaming a member would orphan values players
+/// already saved.
+/// </summary>
+public enum WPlayerPrefsKey
+{
+    StartUpTimes,
+    Global_volume,
+    Music_volume,
+    Effect_volume,
+    Pre_manifest_version_code,
+    Valid_full_manifest_version_code,
+    Pre_language
+}
