@@ -257,9 +257,8 @@ public class Ball : SnakeEntity
         rootBall._coin += num;
         if (rootBall.onCoinChange!=null)
         {
-            // This passes this ball's own _coin, which matches the total only when this ball is
-            // the root.
-            rootBall.onCoinChange(_coin);
+            // This passes the root's total, whichever ball took the coin.
+            rootBall.onCoinChange(rootBall._coin);
         }
     }
 

@@ -1,4 +1,3 @@
-using Garrivex.Framework.Core.Trigger;
 using UnityEngine;
 
 public class GamingCamera : WCamera
@@ -11,7 +10,7 @@ public class GamingCamera : WCamera
     BoxCollider2D _leftWall;			//左边的隐形墙（刀刃砍不到）
     BoxCollider2D _rightWall;			//右边的隐形墙（刀刃砍不到）
 
-    public GamingCamera(SnakeScene scene, Camera cam)
+    public GamingCamera(SnakeScene scene, Camera cam = null)
         : base(null)
     {
         _owner_scene = scene;

@@ -105,7 +105,7 @@ public class GamingScene : SnakeScene
     public override void DoClean()
     {
         _fullBlockRowList.Clear();
-        WEntry.instance.GetLogic<WAudioManager>().Stop(sceneLoader.sceneRowData.music);
+        WEntry.instance.GetManager<WAudioManager>().Stop(sceneLoader.sceneRowData.music);
         if (_3dCanvas != null)
         {
             GameObject.Destroy(_3dCanvas.gameObject);

@@ -7,7 +7,7 @@ public sealed class LoadingStateArgs : StateArgs
     public object[] loaderEnterArgs;
     public Type nextStateType;
     public StateArgs nextStateArgs;
-    public LoadingStateArgs(WMultBatchLoader loader, object[] loaderEnterArgs, Type nextStateType, StateArgs nextStateArgs) : base(null)
+    public LoadingStateArgs(WMultBatchLoader loader, object[] loaderEnterArgs, Type nextStateType, StateArgs nextStateArgs = null) : base(null)
     {
         this.loader = loader;
         this.loaderEnterArgs = loaderEnterArgs;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Game-over panel: shows score and coins earned, then offers one revive (pay 100 coins or watch a

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.Serialization;
-using UnityAssets;
-using ManageSdk;
 
 public class SnakeEntry : WEntry
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Wraps an Animator. It keeps the last requested state, speed and time, so playback can be

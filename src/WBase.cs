@@ -92,7 +92,7 @@ public enum ConfigKey
 
 public enum EAssetsUpdateMode
 {
-    Request,
+    Debug,
     Auto,
     Wifi,
     Off
@@ -133,9 +133,3 @@ public enum MessageState
     TimeOut
 }
 
-//游戏界面中球的状态
-public enum ShopState
-{
-    isLocked, //球是锁定的
-    unLocked, //球未被购买，但是解锁的
-}

@@ -2,15 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-/// <summary>
-/// Tells retrieval whether an instance goes back to the pool or is destroyed.
-/// </summary>
-public enum ERetrieveType
-{
-    ToPool,
-    ToDestroy,
-}
-
 public class WMultPoolObject
 {
     public string shortPath;
@@ -102,7 +93,7 @@ public abstract class WBasePool : WLogic
         return null;
     }
 
-    public virtual void GetObjectNoSync(string shortPath, Action<string, UnityEngine.Object, object[]> callBack, params object[] callBackArgs)
+    public virtual void GetObjectNoSync(string shortPath, Action<string, UnityEngine.Object, object[]> callBack = null, params object[] callBackArgs)
     {
 
     }

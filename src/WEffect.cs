@@ -16,7 +16,7 @@ public class WEffect : WGameObject
     /// When no pool is given it uses WEffectPool. An unknown key leaves _rowData null, and nothing
     /// is loaded.
     /// </summary>
-    public WEffect(int key, Transform parent, WMultInstancePool pool = null) : base(pool == null ? WEntry.instance.GetLogic<WEffectPool>() : pool, parent)
+    public WEffect(int key, Transform parent = null, WMultInstancePool pool = null) : base(pool == null ? WEntry.instance.GetLogic<WEffectPool>() : pool, parent)
     {
         _rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>().GetRowData(key) as EffectRowData;
         if (_rowData != null)

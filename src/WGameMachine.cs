@@ -1,7 +1,6 @@
 using System.Timers;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 
 public class WGameMachine:WStateMachine
 {

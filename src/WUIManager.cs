@@ -259,8 +259,8 @@ public class WUIManager : WLogicManager
             {
                 WEntry.instance.GetLogic<WPanelPool>().Preload(
                     GetUIAssetShortPath(target.prefabName, UIAssetType.Panel), 1,
-                    callBackArgs: new object[] { target },
-                    onback: OnPanelPreLoadBack);
+                    args: new object[] { target },
+                    callBack: OnPanelPreLoadBack);
             }
             else
             {
@@ -315,7 +315,7 @@ public class WUIManager : WLogicManager
 			// shortPath equals this string, otherwise the panel never opens.
 			if (!preloadingAssets.Contains (item) && !WEntry.instance.GetLogic<WTexturePool> ().IsAssetExists (item)) {
 				preloadingAssets.Add (item);
-				WEntry.instance.GetLogic<WTexturePool> ().Preload (item, 0, callBackArgs: new object[]{ target }, onback: OnAssetPreloadCallBack);
+				WEntry.instance.GetLogic<WTexturePool> ().Preload (item, 0, args: new object[]{ target }, callBack: OnAssetPreloadCallBack);
 			}
 
 		}
@@ -325,7 +325,7 @@ public class WUIManager : WLogicManager
 			item = tempCompontlst [i].ToLower ();
 			if (!preloadingAssets.Contains (item) && !WEntry.instance.GetLogic<WComponentPool> ().IsAssetExists (item)) {
 				preloadingAssets.Add (item);
-				WEntry.instance.GetLogic<WComponentPool> ().Preload (item, 5, callBackArgs: new object[]{ target }, onback: OnAssetPreloadCallBack);
+				WEntry.instance.GetLogic<WComponentPool> ().Preload (item, 5, args: new object[]{ target }, callBack: OnAssetPreloadCallBack);
 			}
 		}
 
@@ -335,7 +335,7 @@ public class WUIManager : WLogicManager
 			item = tempEffectLst [i].ToLower ();
 			if (!preloadingAssets.Contains (item) && !WEntry.instance.GetLogic<WUIEffectPool> ().IsAssetExists (item)) {
 				preloadingAssets.Add (item);
-				WEntry.instance.GetLogic<WUIEffectPool> ().Preload (item, 1, callBackArgs: new object[]{ target }, onback: OnAssetPreloadCallBack);
+				WEntry.instance.GetLogic<WUIEffectPool> ().Preload (item, 1, args: new object[]{ target }, callBack: OnAssetPreloadCallBack);
 			}
 		}
 
