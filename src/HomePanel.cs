@@ -71,9 +71,9 @@ public class HomePanel : AnimatorPanel
         if (WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<GiftSheetData>().key2RowDataDict.ContainsKey(DataRecord.GiftKey))
         {
             _gift_btn.gameObject.SetActive(true);
-            // The red point shows when GiftTimeUTC has already passed, meaning a gift is ready
+            // The red point shows when GiftTimeUTC has come or passed, meaning a gift is ready
             // now.
-            if (DateTime.Compare(DataRecord.GiftTimeUTC, DateTime.UtcNow) < 0)
+            if (DateTime.Compare(DataRecord.GiftTimeUTC, DateTime.UtcNow) <= 0)
             {
                 _redpoint_img.gameObject.SetActive(true);
             }

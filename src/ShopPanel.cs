@@ -54,12 +54,10 @@ public class ShopPanel : AnimatorPanel
         {
             // The tile marks itself through SelectedItem when it is the saved choice.
             ItemShopComponent item = new ItemShopComponent(_content_rect, sheet.key2RowDataDict[keys[i]]);
-            if (item.rectTf == null)
-            {
-                continue;
-            }
-            // Named by key so each tile can be told apart.
+            // Named by key so each tile can be told apart; the prefab name is put back on release.
             item.gameObject.name = "item_shop_" + keys[i];
+            // A pooled tile last shown by the gift panel still has its button hidden.
+            item.FindComponentNode("Button_selected").gameObject.SetActive(true);
             Vector2 size = item.rectTf.sizeDelta;
             item.rectTf.anchoredPosition = new Vector2((_itemList.Count % COLUMN_NUM - (COLUMN_NUM - 1) * 0.5f) * size.x,
                 -(_itemList.Count / COLUMN_NUM + 0.5f) * size.y);
@@ -124,6 +122,7 @@ public class ShopPanel : AnimatorPanel
         _content_rect.anchoredPosition = Vector2.zero;
         for (int i = 0; i < _itemList.Count; ++i)
         {
+            _itemList[i].gameObject.name = _itemList[i].prefabName;
             _itemList[i].DoDestroy();
         }
         _itemList.Clear();

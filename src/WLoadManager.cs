@@ -128,13 +128,18 @@ public class WLoadManager : WLogicManager
             return true;
         }
 
+        WMainfestPool mainfestPool = WEntry.instance.GetLogic<WMainfestPool>();
         AssetBundleManifest manifest;
-        WEntry.instance.GetLogic<WMainfestPool>().project2manifest.TryGetValue(load.project, out manifest);
+        mainfestPool.project2manifest.TryGetValue(load.project, out manifest);
         if (manifest == null || !_project2RootPath.TryGetValue(load.project, out rootPath)) return false;
 
         string bundleName = load.shortPath.Substring(prefix.Length);
         if (load.dependencies == null)
         {
+            if (Array.IndexOf(mainfestPool.manifest2allbundlenames[manifest], bundleName) < 0)
+            {
+                Debug.LogError("资源清单中没有该资源包:" + load.shortPath);
+            }
             load.dependencies = manifest.GetAllDependencies(bundleName);
             for (int i = 0; i < load.dependencies.Length; i++)
             {

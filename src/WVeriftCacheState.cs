@@ -376,7 +376,7 @@ public sealed class WVeriftCacheState:WGameState
 					}
 				}
 
-				if(_inChachingWWWList.Count == 0)
+				if(_inChachingWWWList.Count == 0 && _allWaitingCacheBundleDict.Count == 0)
 				{
 					// The manifest version is recorded as valid only when something was actually
 					// copied from the pack, even if some copies failed.
@@ -622,7 +622,7 @@ public sealed class WVeriftCacheState:WGameState
 					}
 				}
 
-				if(_inChachingWWWList.Count == 0)
+				if(_inChachingWWWList.Count == 0 && _allWaitingCacheBundleDict.Count == 0)
 				{
 					if(_isFullUpdateFromRemote)
 					{

@@ -52,15 +52,11 @@ namespace UnityEngine
         public static string persistentDataPath { get { return s_Data; } }
         public static string streamingAssetsPath { get { return s_Streaming; } }
         public static int targetFrameRate { get; set; } = -1;
-        /// <summary>Every log line, for whoever listens (the tests).</summary>
-        public static event Action<string, string, LogType> logMessageReceived;
 
         /// <summary>No browser here: the URL is printed.</summary>
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
         /// <summary>Ends the host's run at the end of this frame.</summary>
         public static void Quit() { EngineLoop.quitRequested = true; Console.WriteLine("[Quit]"); }
-
-        internal static void Log(LogType t, string msg, string trace) { logMessageReceived?.Invoke(msg, trace, t); }
     }
 
     public static class Debug
@@ -69,7 +65,6 @@ namespace UnityEngine
         {
             string s = msg == null ? "Null" : msg.ToString();
             Console.WriteLine("[" + t + "] " + s + (string.IsNullOrEmpty(trace) ? "" : "\n" + trace));
-            Application.Log(t, s, trace);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }

@@ -26,54 +26,34 @@ public class NetTestHandle : WMsgHandle
     public void Ask(MsgID sendId, MsgID receiveId, object msg) { SendMessage(sendId, receiveId, msg); }
 }
 
-/// <summary>An entry holding only the connection manager, used when no game is booted.</summary>
-public class NetTestEntry : WEntry
-{
-    protected override void Awake() { base.Awake(); AddAllManager(); }
-    protected override void Start() { }
-    protected override void AddAllManager() { AddManager<WConnectsManager>(); }
-}
-
-[Collection("WEntry")]
 public class NetworkTests : IDisposable
 {
-    readonly GameObject _ownEntry;
     readonly WConnectsManager _net;
     readonly NetTestHandle _handle = new NetTestHandle();
     readonly TcpListener _server = new TcpListener(IPAddress.Loopback, 0);
 
     public NetworkTests()
     {
-        if (WEntry.instance == null)
-        {
-            _ownEntry = new GameObject("NetTestEntry");
-            _ownEntry.AddComponent<NetTestEntry>();
-        }
+        Game.Boot(frames: 5);
         _net = WEntry.instance.GetManager<WConnectsManager>();
         _server.Start();
     }
 
     public void Dispose()
     {
-        _net.responseTimeout = 10f;
         _net.Close();
         _server.Stop();
-        if (_ownEntry != null)
-        {
-            _net.DoDestroy();
-            UnityEngine.Object.DestroyImmediate(_ownEntry);
-        }
     }
 
     int Port { get { return ((IPEndPoint)_server.LocalEndpoint).Port; } }
 
-    // Runs the manager's DoUpdate (main thread) until done, at most 5 s.
+    // Runs the game's frames (the manager's DoUpdate on the main thread) until done, at most 5 s.
     void Pump(Func<bool> done)
     {
         Stopwatch watch = Stopwatch.StartNew();
         while (!done() && watch.ElapsedMilliseconds < 5000)
         {
-            _net.DoUpdate();
+            Game.Run("wait 1");
             Thread.Sleep(5);
         }
         Assert.True(done(), "timed out");
