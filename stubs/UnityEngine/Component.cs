@@ -56,7 +56,6 @@ namespace UnityEngine
             Coroutines.Step(this, co);
             return co;
         }
-        public void StopCoroutine(Coroutine co) { if (co != null) { co.done = true; coroutines.Remove(co); } }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
     }
 

@@ -117,7 +117,6 @@ namespace UnityEngine
             File.WriteAllText(s_Path, JsonConvert.SerializeObject(s_Prefs, Formatting.Indented));
         }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
         public static void SetInt(string key, int value) { Set(key, (long)value); }
         public static void SetFloat(string key, float value) { Set(key, (double)value); }
         public static void SetString(string key, string value) { Set(key, value); }

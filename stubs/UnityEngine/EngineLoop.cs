@@ -39,9 +39,6 @@ namespace UnityEngine
         /// <summary>A key that is down during the next frame only.</summary>
         public static void PressKey(KeyCode key) { s_NextKeys.Add(key); }
 
-        /// <summary>Every live behaviour in the order it woke.</summary>
-        public static IEnumerable<MonoBehaviour> behaviours { get { Prune(); return s_Behaviours.ToArray(); } }
-
         /// <summary>Live objects that have no parent, in creation order.</summary>
         public static GameObject[] rootObjects
         {

@@ -23,7 +23,6 @@ namespace UnityEngine
         {
             _ignore[layer1, layer2] = _ignore[layer2, layer1] = ignore;
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return _ignore[layer1, layer2]; }
     }
 
     /// <summary>
@@ -45,7 +44,6 @@ namespace UnityEngine
         {
             _ignore[layer1, layer2] = _ignore[layer2, layer1] = ignore;
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return _ignore[layer1, layer2]; }
 
         /// <summary>Called by the frame loop once a frame, after FixedUpdate.</summary>
         internal static void Step()
