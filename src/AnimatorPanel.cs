@@ -18,6 +18,7 @@ public abstract class AnimatorPanel : WPanel
     public override void DoStart()
     {
         base.DoStart();
+        _animator_panel = _gameobject.GetComponent<Animator>();
     }
     public override void DoUpdate()
     {

@@ -99,8 +99,8 @@ public class BallLeadState : BallState
 
                 //检测碰撞
                 if (ball.circleCollider2D != null)
-                    hit = Physics2D.CircleCast(ball.transform.position, ball.circleCollider2D.radius * ball.circleCollider2D.transform.lossyScale.x, Vector3.right, _touchOffsetX > 0 ?
-                        ball.gamingCamera.view_rect.size.x : -ball.gamingCamera.view_rect.size.x, (1 << LDefine.Layer_Block) | (1 << LDefine.Layer_Wall));
+                    hit = Physics2D.CircleCast(ball.transform.position, ball.circleCollider2D.radius * ball.circleCollider2D.transform.lossyScale.x, _touchOffsetX > 0 ?
+                        Vector3.right : Vector3.left, ball.gamingCamera.view_rect.size.x, (1 << LDefine.Layer_Block) | (1 << LDefine.Layer_Wall));
 
                 // The cast runs the full view width in the drag direction; the first block or wall
                 // it hits narrows that side's bound, so the head stops flush against it.

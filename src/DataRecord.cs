@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -27,15 +28,15 @@ public static class DataRecord
             }
             else
             {
-                return DateTime.Parse(PlayerPrefs.GetString(PlayerPrefsKey.WatchADTimeUTC.ToString())).AddMinutes(30);
+                return DateTime.Parse(PlayerPrefs.GetString(PlayerPrefsKey.WatchADTimeUTC.ToString()), CultureInfo.InvariantCulture).AddMinutes(30);
                 //AddMinutes 设置30分钟的广告使用的间隔
             }
         }
         set
         {
             // Written with DateTime.ToString and read back with DateTime.Parse, both in the
-            // current culture's format; the stored value carries no DateTimeKind.
-            PlayerPrefs.SetString(PlayerPrefsKey.WatchADTimeUTC.ToString(), value.ToString());
+            // invariant culture's format; the stored value carries no DateTimeKind.
+            PlayerPrefs.SetString(PlayerPrefsKey.WatchADTimeUTC.ToString(), value.ToString(CultureInfo.InvariantCulture));
         }
     }
 
@@ -50,12 +51,12 @@ public static class DataRecord
             }
             else
             {
-                return DateTime.Parse(PlayerPrefs.GetString(PlayerPrefsKey.GiftTimeUTC.ToString())).AddHours(24);
+                return DateTime.Parse(PlayerPrefs.GetString(PlayerPrefsKey.GiftTimeUTC.ToString()), CultureInfo.InvariantCulture).AddHours(24);
             }
         }
         set
         {
-            PlayerPrefs.SetString(PlayerPrefsKey.GiftTimeUTC.ToString(), value.ToString());
+            PlayerPrefs.SetString(PlayerPrefsKey.GiftTimeUTC.ToString(), value.ToString(CultureInfo.InvariantCulture));
         }
     }
 

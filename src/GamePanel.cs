@@ -27,12 +27,10 @@ public class GamePanel : AnimatorPanel
         base.Open(args);
         if (_coins_text != null)
         {
-            // The coin label is first set from the score field, not from a coin value, until
-            // OnCoinChange fires.
-            _coins_text.text = WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().socre.ToString();
+            // The coin label starts from the run's coins until OnCoinChange fires.
+            _coins_text.text = WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().coin.ToString();
         }
-        // Each Open adds three handlers but Close removes only the score one, so coin and start
-        // handlers build up across reopenings.
+        // Each Open adds three handlers and Close removes them again.
         WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().onScoreChange += OnScoreChange;
         WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().onCoinChange += OnCoinChange;
         WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().onGameStart += OnStartGame;
@@ -46,6 +44,8 @@ public class GamePanel : AnimatorPanel
     {
         base.Close();
         WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().onScoreChange -= OnScoreChange;
+        WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().onCoinChange -= OnCoinChange;
+        WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().onGameStart -= OnStartGame;
     }
 
     /// <summary>

@@ -390,15 +390,14 @@ public class GamingScene : SnakeScene
                     {
                         sum += prcrd.propNum[j].list[1];
                     }
-                    // Weighted pick of the prop count. The test is >= here, unlike the > used in
-                    // the other pickers, so the first entry gets one extra slot in the roll.
+                    // Weighted pick of the prop count, with > as in the other pickers.
                     int rd = UnityEngine.Random.Range(0, sum);
                     sum = 0;
                     int propNum = 0;
                     for (int j = 0, jLen = prcrd.propNum.Count; j < jLen; j++)
                     {
                         sum += prcrd.propNum[j].list[1];
-                        if (sum >= rd)
+                        if (sum > rd)
                         {
                             propNum = prcrd.propNum[j].list[0];
                             break;

@@ -161,6 +161,10 @@ public class GiftPanel : AnimatorPanel
                     break;
                 case 2:
                     _coingift_obj.SetActive(false);
+                    if (tempItem != null)
+                    {
+                        tempItem.DoDestroy();
+                    }
                     tempItem = new ItemShopComponent(_reward_rect, WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<BallSheetData>().GetRowData(_current.reward),true);
                     tempItem.rectTf.anchoredPosition = Vector2.zero;
                     tempItem.rectTf.localScale = new Vector3(0.7f, 0.7f, 1);

@@ -39,9 +39,9 @@ public class WAnimator
         }
         set
         {
-            // When the first Animator arrives, the stored request is replayed from the time
-            // accumulated while no Animator was usable.
-            if (_animator == null && value != null)
+            // When the first usable Animator arrives (none yet, or the old one disabled), the stored
+            // request is replayed from the time accumulated while no Animator was usable.
+            if ((_animator == null || !_animator.enabled) && value != null)
             {
                 _animator = value;
                 _animator.logWarnings = ClientConfig.SHOW_LOG;
@@ -75,6 +75,7 @@ public class WAnimator
                 }
 
                 _animator = value;
+                _animator.speed = _preRequestStateSpeed;
                 _animator.CrossFade(preState.shortNameHash, 0, 0, preState.normalizedTime);
                 
             }

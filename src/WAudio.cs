@@ -76,6 +76,8 @@ public class WAudio : WLogic
             //加载文件需要使用异步，只能通过接口return 返回
             WEntry.instance.GetLogic<WAudioPool>().GetObjectNoSync(_config.path, OnClipLoadComplete);
             _state = EAudioPlayState.Loading;
+            // A new clip plays once loaded unless Stop or Pause comes before that.
+            _playWhenLoaded = true;
         }
         else
         {

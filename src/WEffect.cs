@@ -115,6 +115,10 @@ public class WEffect : WGameObject
                 _delayTimer = null;
             }
             _playingTime = 0;
+            if (loadGameobject != null)
+            {
+                loadGameobject.SetActive(false);
+            }
         }
     }
 }

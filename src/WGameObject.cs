@@ -49,9 +49,11 @@ public abstract class WGameObject : WLogic
     void OnGameObjectLoadComplete(string shortPath, UnityEngine.Object asset, params object[] args)
     {
         // A result for a path that has since changed, or one arriving after release, goes straight
-        // back to the pool.
+        // back to the pool. A later result for the same path replaces the earlier instance, which
+        // goes back to the pool.
         if (!_isReleased && shortPath == _bundlePath)
         {
+            CleanGameObject();
             _loadGameobject = asset as GameObject;
             InitGameObject();
         }

@@ -109,14 +109,14 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     }
 
     /// <summary>
-    /// Convert.ToSingle uses the current culture, so "1.5" parses differently where the decimal
-    /// mark is a comma. Failures yield 0.
+    /// Cells use '.' as the decimal mark whatever the device's culture, so "1.5" is 1.5
+    /// everywhere. Failures yield 0.
     /// </summary>
     public virtual float GetFloat(object s,string separator1 = null,string separator2 = null)
     {
         try
         {
-            return Convert.ToSingle(s);
+            return Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture);
         }
         catch
         {

@@ -137,12 +137,18 @@ public class WUIManager : WLogicManager
 
 
 
-            // The head (index 0) is mid-load, so its callback and args are left untouched. Any
-            // other queued copy is moved to the back with the new callback and args.
+            // The head (index 0) is mid-load, so its args are left untouched and so is its callback,
+            // unless a close was requested meanwhile: this open cancels that close and brings its own
+            // callback. Any other queued copy is moved to the back with the new callback and args.
             int waitopenindex = _waitOpenPanelsList.IndexOf(panel);
 
             //首位上的元素忽略
-            if (waitopenindex != 0)
+            if (waitopenindex == 0 && _waitClosePanel == panel)
+            {
+                _waitClosePanel = null;
+                _waitOpenCallBackDict[panel] = callBack;
+            }
+            else if (waitopenindex != 0)
             {
                 //检测到已经打开的列表中有这个界面了，那就替换
                 if (waitopenindex != -1)
@@ -438,6 +444,12 @@ public class WUIManager : WLogicManager
                 // assets arrive.
                 _waitOpenPanelsList .RemoveAt(0);
 
+                // A close requested by the panel's Open or its callback is carried out now.
+                if (_waitClosePanel == panel)
+                {
+                    ClosePanel(panel);
+                }
+
                 
 
                 if (_waitOpenPanelsList.Count != 0)
@@ -622,62 +634,47 @@ public class WUIManager : WLogicManager
 
 	#region mono 
 	public override void DoUpdate(){
-        for (int i = 0, max = _dynamicDepthPanelList.Count; i < max; i++)
+        // Runs over a copy of each list, so panels opened, closed or refocused during an update
+        // neither shift nor repeat the others; a panel closed before its turn is skipped.
+        WPanel[] panels = _dynamicDepthPanelList.ToArray();
+        for (int i = 0, max = panels.Length; i < max; i++)
         {
-            // Handles panels closed during their own update. Each removal lowers max and steps i
-            // back, so the element shifted into slot i still runs once.
-            while (max != _dynamicDepthPanelList.Count && max > 0)
-            {
-                max--;
-                i = Math.Max(0, i - 1);
-            }
-            _dynamicDepthPanelList[i].DoUpdate();
+            if (_dynamicDepthPanelList.Contains(panels[i]))
+                panels[i].DoUpdate();
 		}
 
-		for (int i = 0, max = _fixDepthPanelList.Count; i < max; i++) {
-			while (max != _fixDepthPanelList.Count && max > 0) {
-				max--;
-                i = Math.Max(0, i - 1);
-            }
-			_fixDepthPanelList [i].DoUpdate ();
+		panels = _fixDepthPanelList.ToArray();
+		for (int i = 0, max = panels.Length; i < max; i++) {
+			if (_fixDepthPanelList.Contains(panels[i]))
+				panels[i].DoUpdate ();
 		}
 	}
 	public override void DoLateUpdate(){
-        for (int i = 0, max = _dynamicDepthPanelList.Count; i < max; i++)
+        WPanel[] panels = _dynamicDepthPanelList.ToArray();
+        for (int i = 0, max = panels.Length; i < max; i++)
         {
-            while (max != _dynamicDepthPanelList.Count && max > 0)
-            {
-                max--;
-                i = Math.Max(0, i - 1);
-            }
-            _dynamicDepthPanelList[i].DoLateUpdate();
+            if (_dynamicDepthPanelList.Contains(panels[i]))
+                panels[i].DoLateUpdate();
 		}
 
-		for (int i = 0, max = _fixDepthPanelList.Count; i < max; i++) {
-			while (max != _fixDepthPanelList.Count && max > 0) {
-				max--;
-                i = Math.Max(0, i - 1);
-            }
-			_fixDepthPanelList [i].DoLateUpdate ();
+		panels = _fixDepthPanelList.ToArray();
+		for (int i = 0, max = panels.Length; i < max; i++) {
+			if (_fixDepthPanelList.Contains(panels[i]))
+				panels[i].DoLateUpdate ();
 		}
 	}
 	public override void DoOnGUI(){
-        for (int i = 0, max = _dynamicDepthPanelList.Count; i < max; i++)
+        WPanel[] panels = _dynamicDepthPanelList.ToArray();
+        for (int i = 0, max = panels.Length; i < max; i++)
         {
-            while (max != _dynamicDepthPanelList.Count && max > 0)
-            {
-                max--;
-                i = Math.Max(0, i - 1);
-            }
-            _dynamicDepthPanelList[i].DoOnGUI();
+            if (_dynamicDepthPanelList.Contains(panels[i]))
+                panels[i].DoOnGUI();
 		}
 
-		for (int i = 0, max = _fixDepthPanelList.Count; i < max; i++) {
-			while (max != _fixDepthPanelList.Count && max > 0) {
-				max--;
-                i = Math.Max(0, i - 1);
-            }
-			_fixDepthPanelList [i].DoOnGUI ();
+		panels = _fixDepthPanelList.ToArray();
+		for (int i = 0, max = panels.Length; i < max; i++) {
+			if (_fixDepthPanelList.Contains(panels[i]))
+				panels[i].DoOnGUI ();
 		}
 	}
 

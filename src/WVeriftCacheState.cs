@@ -167,6 +167,7 @@ public sealed class WVeriftCacheState:WGameState
 							// A failed download adds no entry, so that project is left out of the
 							// access check entirely.
 							Debug.LogError("缓存内嵌资源版本信息失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+							_inChachingWWWList[i].Dispose();
 						}
 
 						_packWWW2ProjectDict.Remove(_inChachingWWWList[i]);
@@ -283,6 +284,7 @@ public sealed class WVeriftCacheState:WGameState
 						else
 						{
 							Debug.LogError("缓存内嵌资源配置失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+							_inChachingWWWList[i].Dispose();
 							_isFullAssetInPack = false;
 						}
 
@@ -298,9 +300,10 @@ public sealed class WVeriftCacheState:WGameState
 				{
 					foreach(var v in _packProject2ManifestDict.Values)
 					{
-						// Each manifest gets its own queue of bundle names; the manifest object
-						// itself is the key.
-						_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(v.GetAllAssetBundles()));
+						// Each manifest with bundles gets its own queue of bundle names; the manifest
+						// object itself is the key. An empty queue would never be dropped.
+						if(v.GetAllAssetBundles().Length != 0)
+							_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(v.GetAllAssetBundles()));
 					}
 					_checkState = ECheckState.CachingPackAssets;
 				}
@@ -368,6 +371,7 @@ public sealed class WVeriftCacheState:WGameState
 						else
 						{
 							Debug.LogError("缓存内嵌资源失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+							_inChachingWWWList[i].Dispose();
 							_isFullAssetInPack = false;
 						}
 						_inChachingWWWList.RemoveAt(i);
@@ -379,8 +383,8 @@ public sealed class WVeriftCacheState:WGameState
 				if(_inChachingWWWList.Count == 0 && _allWaitingCacheBundleDict.Count == 0)
 				{
 					// The manifest version is recorded as valid only when something was actually
-					// copied from the pack, even if some copies failed.
-					if(_hasNewAssetCacheFromPack)
+					// copied from the pack and no copy failed.
+					if(_hasNewAssetCacheFromPack && _isFullAssetInPack)
 					{
 						PlayerPrefs.SetInt(WPlayerPrefsKey.Valid_full_manifest_version_code.ToString(),_pre_manifest_version_code);
 						Debug.Log("保存可用的资源配置版本号:" + _pre_manifest_version_code);
@@ -427,6 +431,7 @@ public sealed class WVeriftCacheState:WGameState
 						else
 						{
 							Debug.LogError("缓存远程资源版本信息失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+							_inChachingWWWList[i].Dispose();
 						}
 
 						_remoteWWW2ProjectDict.Remove(_inChachingWWWList[i]);
@@ -540,6 +545,7 @@ public sealed class WVeriftCacheState:WGameState
 						else
 						{
 							Debug.LogError("缓存远程资源配置失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+							_inChachingWWWList[i].Dispose();
 							_isFullUpdateFromRemote = false;
 						}
 
@@ -555,7 +561,8 @@ public sealed class WVeriftCacheState:WGameState
 				{
 					foreach(var v in _remoteProject2ManifestDict.Values)
 					{
-						_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(v.GetAllAssetBundles()));
+						if(v.GetAllAssetBundles().Length != 0)
+							_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(v.GetAllAssetBundles()));
 					}
 					_checkState = ECheckState.CachingRemoteAssets;
 				}
@@ -614,6 +621,7 @@ public sealed class WVeriftCacheState:WGameState
 						else
 						{
 							Debug.LogError("缓存远程资源失败,url " + _inChachingWWWList[i].url + " error " + _inChachingWWWList[i].error);
+							_inChachingWWWList[i].Dispose();
 							_isFullUpdateFromRemote = false;
 						}
 						_inChachingWWWList.RemoveAt(i);

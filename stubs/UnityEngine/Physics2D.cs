@@ -163,6 +163,8 @@ namespace UnityEngine
             float len = MathF.Sqrt(direction.x * direction.x + direction.y * direction.y);
             if (len == 0) return new RaycastHit2D();
             if (float.IsInfinity(distance)) distance = 1e6f;
+            // the distance is a maximum along the direction: a negative one casts no way at all
+            distance = MathF.Max(distance, 0);
             return Cast(origin, radius, new Vector2(direction.x / len * distance, direction.y / len * distance), layerMask);
         }
 

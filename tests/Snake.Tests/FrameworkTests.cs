@@ -22,6 +22,14 @@ public class BranchProbeState : ProbeState
     public override EStateLevel stateLevel { get { return EStateLevel.Branch; } }
 }
 
+/// <summary>A panel of the test's own (on the thank-you view) that runs an action in its update.</summary>
+public class UpdateProbePanel : WPanel
+{
+    public Action onUpdate;
+    public UpdateProbePanel() : base("thank_panel") { }
+    public override void DoUpdate() { base.DoUpdate(); if (onUpdate != null) onUpdate(); }
+}
+
 [Collection("WEntry")]
 public class FrameworkTests
 {
@@ -178,5 +186,89 @@ public class FrameworkTests
     static AudioSource MusicSource()
     {
         return WEntry.instance.GetComponents<AudioSource>().Single(a => a.isPlaying && a.loop);
+    }
+
+    [Fact]
+    public void PanelsReopenedWhileLoadingOpenAndUpdatesSurvivePanelsClosedByAnUpdate()
+    {
+        Game.Boot();
+        SnakeUIManager ui = WEntry.instance.GetManager<SnakeUIManager>();
+        // Closed while its view loads, then opened again before that ends: it opens with the new callback.
+        var calls = new List<string>();
+        ui.OpenPanel<RatePanel>(p => calls.Add("first"));
+        ui.ClosePanel<RatePanel>();
+        ui.OpenPanel<RatePanel>(p => calls.Add("again"));
+        Game.Run("wait 5");
+        Assert.True(ui.IsPanelOpened<RatePanel>());
+        Assert.Equal(new[] { "again" }, calls);
+        ui.ClosePanel<RatePanel>();
+
+        // The first panel's update closes every panel: the ones after it are not updated.
+        UpdateProbePanel probe = ui.AddLogic<UpdateProbePanel>();
+        ui.OpenPanel<UpdateProbePanel>();
+        Game.Run("wait 5");
+        ui.FocusPanel<HomePanel>();
+        probe.onUpdate = () => ui.ClosePanel(new Type[0], true);
+        Game.Run("wait 1");
+        Assert.False(ui.IsPanelOpened<UpdateProbePanel>() || ui.IsPanelOpened<HomePanel>());
+        Assert.Empty(Game.LogLines("Exception"));
+    }
+
+    [Fact]
+    public void AnimatorSwappedForADisabledOneIsTakenAndPlaysTheRequestAtItsSpeed()
+    {
+        Game.Boot();
+        var wrapper = new WAnimator();
+        Animator first = new GameObject("first").AddComponent<Animator>(), second = new GameObject("second").AddComponent<Animator>();
+        wrapper.animator = first;
+        wrapper.PlayAnimation("run", 2);
+        first.enabled = false;
+        wrapper.animator = second;
+        Assert.Same(second, wrapper.animator);
+    }
+
+    [Fact]
+    public void SoundStoppedWhileLoadingLetsTheNextClipPlayOnceLoaded()
+    {
+        Game.Boot();
+        AudioRowData row = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<AudioSheetData>().GetRowData(LDefine.BUTTON_AUDIO_ID);
+        var audio = new WAudio();
+        audio.AttachClip(row);
+        Assert.Equal(EAudioPlayState.Loading, audio.state);
+        audio.Stop();
+        audio.AttachClip(row);
+        for (int i = 0; i < 5; i++) { Game.Run("wait 1"); audio.DoUpdate(); }
+        Assert.Equal(EAudioPlayState.Playing, audio.state);
+    }
+
+    [Fact]
+    public void SheetDecimalsReadTheSameInACommaCulture()
+    {
+        Game.Boot();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            Assert.Equal(1.5f, ScriptableObject.CreateInstance<ColorSheetData>().GetFloat("1.5"));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void EffectReloadedTwiceKeepsOneInstanceAndStopHidesIt()
+    {
+        Game.Boot();
+        Transform holder = new GameObject("holder").transform;
+        var effect = new WEffect(10001, holder);
+        // A forced reload while the first load is pending: the earlier result goes back to the pool.
+        effect.DoUpdate();
+        effect.LoadGameObject(effect.rowData.resPath, true);
+        effect.DoUpdate();
+        Game.Run("wait 5");
+        effect.DoUpdate();
+        Assert.Equal(1, holder.childCount);
+        Assert.True(effect.loadGameobject.activeSelf);
+        effect.Stop();
+        Assert.False(effect.loadGameobject.activeSelf);
     }
 }

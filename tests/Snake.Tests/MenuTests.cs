@@ -169,6 +169,15 @@ public class MenuTests
             Assert.Equal(owned ? 100 : 0, DataRecord.Coins);
             Assert.Equal(10003, DataRecord.GiftKey);
         }
+
+        // Two ball gifts in a row (10003 made one here): the second's tile takes the first's place.
+        Game.Boot();
+        DataRecord.GiftKey = 10002;
+        GiftRowData next = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<GiftSheetData>().GetRowData(10003);
+        next.model = 2;
+        next.reward = 10003;
+        Game.Run("tap Button_gift_home", "wait 10", "tap Button_collect_gift", "wait 5");
+        Assert.Equal(1, GameObject.Find("object_reward_gift").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
     }
 
     [Fact]

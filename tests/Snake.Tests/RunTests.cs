@@ -162,25 +162,27 @@ public class RunTests
         Assert.InRange(X, minX - 1e-4f, minX + 0.05f);
         Steer(-X, 10);
 
-        // Once a wall and a block stand beside the head, a drag towards each stops against it.
-        bool wallDone = false, blockDone = false;
+        // Once a wall and a block stand beside the head (and one on its left), a drag towards each
+        // stops against it.
+        bool wallDone = false, blockDone = false, leftDone = false;
         Assert.True(Until(() =>
         {
             foreach (var e in World().Where(e => e is Wall || e is ScatteredBlock))
             {
                 bool isWall = e is Wall;
-                if (isWall ? wallDone : blockDone) continue;
                 float halfW = isWall ? Row.wallSize.x / 2 : Row.blockSize.x / 2;
                 float halfH = isWall ? WallHeight((Wall)e) / 2 : Row.blockSize.y / 2;
                 float dx = e.transform.position.x - X, dy = Y - e.transform.position.y;
+                if ((isWall ? wallDone : blockDone) && (leftDone || dx > 0)) continue;
                 if (Math.Abs(dx) <= halfW + Radius || Math.Abs(dx) > halfW + Radius + 0.6f || dy < 0.1f - halfH || dy > halfH - 0.45f) continue;
-                Steer(Math.Sign(dx) * 3, 4);
+                Steer(Math.Sign(dx) * 3, 6);
                 Assert.InRange(Math.Abs(e.transform.position.x - X), halfW + Radius - 1e-3f, halfW + Radius + 0.05f);
                 if (isWall) wallDone = true; else blockDone = true;
+                leftDone |= dx < 0;
                 break;
             }
             Assert.False(Game.Shown("over_panel"));
-            return wallDone && blockDone;
+            return wallDone && blockDone && leftDone;
         }, 1500));
     }
 

@@ -128,6 +128,18 @@ public class UpdateTests
     }
 
     [Fact]
+    public void ManifestsWithNoBundlesEndTheCheck()
+    {
+        // The built-in and the server's manifest both list no bundle: the check still ends.
+        string assets = MakeAssets("UPDATE_MODE=Auto\nCDN=SERVER", out string server);
+        foreach (string root in new[] { assets, server })
+            Edit(Path.Combine(root, "bundle_resources", "bundle_resources"), j => j["assets"][0]["bundles"] = new JArray());
+        var boot = System.Threading.Tasks.Task.Run(() => Game.Boot(assetsDir: assets));
+        Assert.True(boot.Wait(TimeSpan.FromSeconds(60)));
+        Assert.Contains("成功使用当前资源服务器最新资源", Game.Log);
+    }
+
+    [Fact]
     public void OffModeOrNoServerRunsOnBuiltInContent()
     {
         string assets = MakeAssets("UPDATE_MODE=Off\nCDN=SERVER", out string server);
