@@ -302,8 +302,9 @@ public sealed class WVeriftCacheState:WGameState
 					{
 						// Each manifest with bundles gets its own queue of bundle names; the manifest
 						// object itself is the key. An empty queue would never be dropped.
-						if(v.GetAllAssetBundles().Length != 0)
-							_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(v.GetAllAssetBundles()));
+						string[] bundles = v.GetAllAssetBundles();
+						if(bundles.Length != 0)
+							_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(bundles));
 					}
 					_checkState = ECheckState.CachingPackAssets;
 				}
@@ -561,8 +562,9 @@ public sealed class WVeriftCacheState:WGameState
 				{
 					foreach(var v in _remoteProject2ManifestDict.Values)
 					{
-						if(v.GetAllAssetBundles().Length != 0)
-							_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(v.GetAllAssetBundles()));
+						string[] bundles = v.GetAllAssetBundles();
+						if(bundles.Length != 0)
+							_allWaitingCacheBundleDict.Add(v,WTools.ToDynList<string>(bundles));
 					}
 					_checkState = ECheckState.CachingRemoteAssets;
 				}

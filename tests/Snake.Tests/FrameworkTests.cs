@@ -215,7 +215,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void AnimatorSwappedForADisabledOneIsTakenAndPlaysTheRequestAtItsSpeed()
+    public void AnimatorSwappedForADisabledOneIsTaken()
     {
         Game.Boot();
         var wrapper = new WAnimator();
