@@ -10,7 +10,7 @@ public static class DataRecord
     /// <summary>
     /// ReliveNum never stores more than this.
     /// </summary>
-    public const int RELIVE_OFFSET = 5;
+    public const int MAX_RELIVE_NUM = 5;
     public const int RELIVE_PRICES = 100;
     public const int WATCH_AD_COIN = 50;
 
@@ -99,8 +99,7 @@ public static class DataRecord
         set
         {
             // Concatenation gives "True" or "False".
-            string valueStr = "" + value;
-            PlayerPrefs.SetString(PlayerPrefsKey.IsRateFinish.ToString(), valueStr);
+            PlayerPrefs.SetString(PlayerPrefsKey.IsRateFinish.ToString(), "" + value);
         }
     }
 
@@ -109,15 +108,15 @@ public static class DataRecord
     {
         get
         {
-            // -1 when nothing is stored. The setter caps values at RELIVE_OFFSET but lets
+            // -1 when nothing is stored. The setter caps values at MAX_RELIVE_NUM but lets
             // negatives through.
             return PlayerPrefs.GetInt(PlayerPrefsKey.ReliveNum.ToString(), -1);
         }
         set
         {
-            if (value > RELIVE_OFFSET)
+            if (value > MAX_RELIVE_NUM)
             {
-                PlayerPrefs.SetInt(PlayerPrefsKey.ReliveNum.ToString(), RELIVE_OFFSET);
+                PlayerPrefs.SetInt(PlayerPrefsKey.ReliveNum.ToString(), MAX_RELIVE_NUM);
             }
             else
             {
@@ -216,15 +215,14 @@ public static class DataRecord
     /// </summary>
     public static bool AddNewScore(int score)
     {
-        int cache = score;
         int[] ret = new int[SCORE_RECORD_COUNT];
         int[] array = BestScoreArray;
         for (int i = 0, aCount = array.Length; i < aCount; ++i)
         {
             // Strict > places a new score below an equal older one.
-            if (cache > array[i])
+            if (score > array[i])
             {
-                ret[i] = cache;
+                ret[i] = score;
                 for (int j = i + 1; j < ret.Length; ++j)
                 {
                     ret[j] = array[j - 1];

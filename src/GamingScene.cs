@@ -248,8 +248,8 @@ public class GamingScene : SnakeScene
                         WallChanceRowData wallData =
                             GetWallChanceRowData(_createRowCount);
                         int wallHeight = 1;
-                        List<int> wallList;
-                        int imageId = -1;
+                        List<int> columnList;
+                        int column = -1;
                         if(wallData != null){
                             int wallNum = RandomWallCoulmn(wallData);
                             wallHeight = RandomRowHeight (wallData);
@@ -260,20 +260,20 @@ public class GamingScene : SnakeScene
                             } else if(sectionLen + wallHeight >= sceneLoader.sceneRowData.sectionLength - 1){
                                 wallHeight = 1;
                             }
-                            wallList = new List<int>();
+                            columnList = new List<int>();
                             for(int i = 0; i < wallNum; i++){
                                 // The upper bound of Range is exclusive here, so walls never use
                                 // the last column. The loop below never ends if wallNum is at
                                 // least horizontallMaxNum - 1.
-                                imageId = UnityEngine.Random.Range(0,sceneLoader.sceneRowData.horizontallMaxNum - 1);
-                                while(wallList.Contains(imageId)){
-                                    imageId = UnityEngine.Random.Range(0,sceneLoader.sceneRowData.horizontallMaxNum - 1);    
+                                column = UnityEngine.Random.Range(0,sceneLoader.sceneRowData.horizontallMaxNum - 1);
+                                while(columnList.Contains(column)){
+                                    column = UnityEngine.Random.Range(0,sceneLoader.sceneRowData.horizontallMaxNum - 1);    
                                 }
-                                wallList.Add(imageId);
+                                columnList.Add(column);
                             }
                             Wall wall;
                             for(int i = 0; i < wallNum; i++){
-                                wall = new Wall (_createRowCount, wallList[i], wallHeight, 10002, this);
+                                wall = new Wall (_createRowCount, columnList[i], wallHeight, 10002, this);
                                 wall.transform.SetParent (_3dCanvas.transform, true);
                                 _allEntityList.Add (wall);
                             }
@@ -330,24 +330,24 @@ public class GamingScene : SnakeScene
                         {
                             blockNum = 0;
                         }
-                        wallList = new List<int>();
-                        imageId = -1;
+                        columnList = new List<int>();
+                        column = -1;
                         var hasNear = true;
                         for (int i = 0; i < blockNum; i++)
                         {
                             hasNear = true;
                             while (hasNear)
                             {
-                                imageId = UnityEngine.Random.Range(0, sceneLoader.sceneRowData.horizontallMaxNum);
-                                if (wallList.Contains(imageId))
+                                column = UnityEngine.Random.Range(0, sceneLoader.sceneRowData.horizontallMaxNum);
+                                if (columnList.Contains(column))
                                 {
                                     hasNear = true;
                                 }
-                                else if (imageId != 0 && wallList.Contains(imageId - 1))
+                                else if (column != 0 && columnList.Contains(column - 1))
                                 {
                                     hasNear = true;
                                 }
-                                else if (imageId != sceneLoader.sceneRowData.horizontallMaxNum - 1 && wallList.Contains(imageId + 1))
+                                else if (column != sceneLoader.sceneRowData.horizontallMaxNum - 1 && columnList.Contains(column + 1))
                                 {
                                     hasNear = true;
                                 }
@@ -356,7 +356,7 @@ public class GamingScene : SnakeScene
                                     hasNear = false;
                                 }
                             }
-                            wallList.Add(imageId);
+                            columnList.Add(column);
                         }
                         // Empty scattered rows are still registered so props can be placed on
                         // them.
@@ -365,11 +365,11 @@ public class GamingScene : SnakeScene
                         ScatteredBlock scatteredBlock;
                         for (int i = 0; i < blockNum; i++)
                         {
-                            scatteredBlock = new ScatteredBlock(_createRowCount, wallList[i],this);
+                            scatteredBlock = new ScatteredBlock(_createRowCount, columnList[i],this);
                             scatteredBlock.transform.SetParent(_3dCanvas.transform, true);
                             _allEntityList.Add(scatteredBlock);
                             _row2BlockDict[_createRowCount].Add(scatteredBlock);
-                            scatteredColumnDict[_createRowCount].Add(wallList[i]);
+                            scatteredColumnDict[_createRowCount].Add(columnList[i]);
                         }
                         sectionLen++;
                         _createRowCount++;
@@ -379,48 +379,48 @@ public class GamingScene : SnakeScene
             }
             // Props are rolled with the rules for the row where the next section begins.
             int[] propKeys = GetCurrentScenePropIDs();
-            foreach (var wk in propKeys)
+            foreach (var propKey in propKeys)
             {
-                PropChanceRowData prcrd = GetPropChanceRowData(_createRowCount,wk);
-                if (prcrd != null)
+                PropChanceRowData propChanceData = GetPropChanceRowData(_createRowCount,propKey);
+                if (propChanceData != null)
                 {
                     //计算 一个横断面中带道具的数量 
                     int sum = 0;
-                    for (int j = 0, jLen = prcrd.propNum.Count; j < jLen; j++)
+                    for (int j = 0, jLen = propChanceData.propNum.Count; j < jLen; j++)
                     {
-                        sum += prcrd.propNum[j].list[1];
+                        sum += propChanceData.propNum[j].list[1];
                     }
                     // Weighted pick of the prop count, with > as in the other pickers.
                     int rd = UnityEngine.Random.Range(0, sum);
                     sum = 0;
                     int propNum = 0;
-                    for (int j = 0, jLen = prcrd.propNum.Count; j < jLen; j++)
+                    for (int j = 0, jLen = propChanceData.propNum.Count; j < jLen; j++)
                     {
-                        sum += prcrd.propNum[j].list[1];
+                        sum += propChanceData.propNum[j].list[1];
                         if (sum > rd)
                         {
-                            propNum = prcrd.propNum[j].list[0];
+                            propNum = propChanceData.propNum[j].list[0];
                             break;
                         }
                     }
                     // 随机筛选道具
-                    List<int> ids = new List<int>();
+                    List<int> propValues = new List<int>();
                     sum = 0;
-                    for (int j = 0, jLen = prcrd.propValue.Count; j < jLen; j++)
+                    for (int j = 0, jLen = propChanceData.propValue.Count; j < jLen; j++)
                     {
-                        sum += prcrd.propValue[j].list[1];
+                        sum += propChanceData.propValue[j].list[1];
                     }
-                    // Picks propNum prop ids by weight, with repeats allowed.
+                    // Picks propNum prop values by weight, with repeats allowed.
                     for (int i = 0; i < propNum; i++)
                     {
                         rd = UnityEngine.Random.Range(0, sum);
                         int v = 0;
-                        for (int j = 0, jLen = prcrd.propValue.Count; j < jLen; j++)
+                        for (int j = 0, jLen = propChanceData.propValue.Count; j < jLen; j++)
                         {
-                            v += prcrd.propValue[j].list[1];
+                            v += propChanceData.propValue[j].list[1];
                             if (v > rd)
                             {
-                                ids.Add(prcrd.propValue[j].list[0]);
+                                propValues.Add(propChanceData.propValue[j].list[0]);
                                 break;
                             }
                         }
@@ -457,12 +457,12 @@ public class GamingScene : SnakeScene
                                 scatteredColumnDict[proRow].Add(proColum);
                                 // -1 makes a grow prop tied to the ball's key, and 20001 makes a
                                 // coin prop. Other kinds leave prop as the previous one or null.
-                                if (wk == -1)
+                                if (propKey == -1)
                                 {
-                                    prop = new GrowProp(proRow, proColum, ids[i], _playerBall.rowData.key, this);
-                                }else if (wk == 20001)
+                                    prop = new GrowProp(proRow, proColum, propValues[i], _playerBall.rowData.key, this);
+                                }else if (propKey == 20001)
                                 {
-                                    prop = new CoinProp(proRow, proColum, ids[i], wk, this);
+                                    prop = new CoinProp(proRow, proColum, propValues[i], propKey, this);
                                 }
                                 if (prop != null)
                                 {
@@ -496,15 +496,15 @@ public class GamingScene : SnakeScene
                 
             }else if (_row2BlockDict[_fillNumberRowIndex][0] is FullBlock)//表示这一排是五连板
             {
-                FullBlockNumRowData fbnrd = GetFullBlockNumRowData(_fillNumberRowIndex);
-                if (fbnrd != null)
+                FullBlockNumRowData fullBlockNumData = GetFullBlockNumRowData(_fillNumberRowIndex);
+                if (fullBlockNumData != null)
                 {
                     List<int> nums = new List<int>();
-                    for (int i = 0, iLen = fbnrd.columnRange.Count; i < iLen; i++)
+                    for (int i = 0, iLen = fullBlockNumData.columnRange.Count; i < iLen; i++)
                     {
                         // Each configured base is shifted by a random offset in [-offset, offset]
                         // and rounded.
-                        nums.Add(fbnrd.columnRange[i] + Mathf.RoundToInt(UnityEngine.Random.Range(-fbnrd.offset, fbnrd.offset)));
+                        nums.Add(fullBlockNumData.columnRange[i] + Mathf.RoundToInt(UnityEngine.Random.Range(-fullBlockNumData.offset, fullBlockNumData.offset)));
                     }
                     int randomNum;
                     int toNum;
@@ -542,18 +542,18 @@ public class GamingScene : SnakeScene
                 }
             }else if (_row2BlockDict[_fillNumberRowIndex][0] is ScatteredBlock)
             {
-                ScatteredBlockNumRowData snrd = GetScatteredBlockNumRowData(_fillNumberRowIndex);
-                if (snrd != null)
+                ScatteredBlockNumRowData scatteredBlockNumData = GetScatteredBlockNumRowData(_fillNumberRowIndex);
+                if (scatteredBlockNumData != null)
                 {
                     List<int> nums = new List<int>();
                     int totalWeight = 0;
-                    for (int i = 0, iLen = snrd.columnRange.Count; i < iLen; i++)
+                    for (int i = 0, iLen = scatteredBlockNumData.columnRange.Count; i < iLen; i++)
                     {
-                        totalWeight += snrd.columnRange[i].list[0];
+                        totalWeight += scatteredBlockNumData.columnRange[i].list[0];
                         // Each entry holds a weight, then a percentage range whose upper bound is
                         // exclusive. The value is floored, and a non-positive result becomes 1 to
                         // 5.
-                        nums.Add( Mathf.FloorToInt(_playerBall.nodeLength * ( UnityEngine.Random.Range(snrd.columnRange[i].list[1], snrd.columnRange[i].list[2]) / 100.0f)) );
+                        nums.Add( Mathf.FloorToInt(_playerBall.nodeLength * ( UnityEngine.Random.Range(scatteredBlockNumData.columnRange[i].list[1], scatteredBlockNumData.columnRange[i].list[2]) / 100.0f)) );
                         if(nums[nums.Count - 1] <= 0){
                             nums[nums.Count - 1] = UnityEngine.Random.Range(1, 6);
                         }else if (nums[nums.Count - 1] > 60)
@@ -575,9 +575,9 @@ public class GamingScene : SnakeScene
                             {
                                 random = UnityEngine.Random.Range(0, totalWeight);
                                 total = 0;
-                                for (int j = 0, jLen = snrd.columnRange.Count; j < jLen; j++)
+                                for (int j = 0, jLen = scatteredBlockNumData.columnRange.Count; j < jLen; j++)
                                 {
-                                    total += snrd.columnRange[j].list[0];
+                                    total += scatteredBlockNumData.columnRange[j].list[0];
                                     if (total > random)
                                     {
                                         if (!weightIndices.Contains(j))
@@ -813,11 +813,11 @@ public class GamingScene : SnakeScene
         }
     }
 
-    private void OnPlayerCoinChange(int score)
+    private void OnPlayerCoinChange(int coin)
     {
         if (onCoinChange != null)
         {
-            onCoinChange(score);
+            onCoinChange(coin);
         }
     }
     #endregion

@@ -65,9 +65,9 @@ public class GamingSceneLoader : WSceneLoader
         }
 
         // Every prop's sound is preloaded once; rows with no audio row are skipped.
-        foreach (var var in WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<PropSheetData>().key2RowDataDict.Values)
+        foreach (var rd_prop in WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<PropSheetData>().key2RowDataDict.Values)
         {
-            rd_audio = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<AudioSheetData>().GetRowData(var.audio);
+            rd_audio = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<AudioSheetData>().GetRowData(rd_prop.audio);
             if (rd_audio != null)
             {
                 WEntry.instance.GetLogic<WAudioPool>().Preload(rd_audio.path, 1);

@@ -31,7 +31,7 @@ public class GiftPanel : AnimatorPanel
     /// <summary>
     /// 时间计数起点
     /// </summary>
-    private DateTime oldTime;
+    private DateTime giftReadyTime;
     /// <summary>
     /// 开始计时
     /// </summary>
@@ -63,23 +63,20 @@ public class GiftPanel : AnimatorPanel
        // ShowReward also builds the reward picture, so it must run before the countdown state is
        // chosen.
        bool _isHaveReward= ShowReward(DataRecord.GiftKey);
-       oldTime = DataRecord.GiftTimeUTC;
-       Color _colorChange = Color.clear;
+       giftReadyTime = DataRecord.GiftTimeUTC;
         //判断奖励是否存在   
        if (_isHaveReward)//奖励存在
         {
             // GiftTimeUTC holds the time the next gift becomes ready; a later time means the wait
             // is still running and the button turns grey.
-            if (DateTime.Compare(oldTime, DateTime.UtcNow) > 0)//大于
+            if (DateTime.Compare(giftReadyTime, DateTime.UtcNow) > 0)//大于
             {
-                _colorChange = new Color(104f/255,104f/255,104f/255,1);
-                _collect_btn.GetComponent<Image>().color = _colorChange;
+                _collect_btn.GetComponent<Image>().color = new Color(104f/255,104f/255,104f/255,1);
                 _timeCount_begin = true;
             }
             else//小于
             {
-                _colorChange = new Color(93f / 255, 193f/ 255, 0, 1);
-                _collect_btn.GetComponent<Image>().color = _colorChange;
+                _collect_btn.GetComponent<Image>().color = new Color(93f / 255, 193f/ 255, 0, 1);
                 _content_text.text = "<b>Today's prize is ready!</b>";
                 _timeCount_begin = false; 
             }
@@ -98,9 +95,9 @@ public class GiftPanel : AnimatorPanel
         {
             // The remaining time is shown each frame until it reaches zero, then the button turns
             // green and counting stops.
-            if (DateTime.Compare(oldTime, DateTime.UtcNow) > 0)
+            if (DateTime.Compare(giftReadyTime, DateTime.UtcNow) > 0)
             {
-                TimeSpan ts = oldTime - DateTime.UtcNow;
+                TimeSpan ts = giftReadyTime - DateTime.UtcNow;
                 // The TimeSpan text is parsed as a clock time to format it as HH:mm:ss, e.g. 2h 5m
                 // 3s shows "02:05:03"; a span of a day or more gives a text this parse may not
                 // read.
@@ -230,7 +227,7 @@ public class GiftPanel : AnimatorPanel
         // Set after Close, so the time is saved even when no gifts remain; this value becomes the
         // new wait point.
         DataRecord.GiftTimeUTC = DateTime.UtcNow;
-        oldTime = DataRecord.GiftTimeUTC;
+        giftReadyTime = DataRecord.GiftTimeUTC;
     }
     private void OnClose()
     {

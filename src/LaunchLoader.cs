@@ -49,10 +49,10 @@ public class LaunchLoader : WMultBatchLoader
             {
                 for (int i = 0,iMax = allBundleNames.Length; i < iMax; i++)
                 {
-                    string interim = WTools.GetAssetPathPrefix(project) + "/" + allBundleNames[i];
+                    string shortPath = WTools.GetAssetPathPrefix(project) + "/" + allBundleNames[i];
                     // Only bundles ending in .shader.bundle are requested.
                     if (allBundleNames[i].EndsWith(subfix))
-                        WEntry.instance.GetLogic<WShaderPool>().GetObjectNoSync(interim);
+                        WEntry.instance.GetLogic<WShaderPool>().GetObjectNoSync(shortPath);
                 }
             }
         }
@@ -64,17 +64,17 @@ public class LaunchLoader : WMultBatchLoader
     private void LoadAllStaticData()
     {
         // The folder is lowercased before the Contains check, which is case-sensitive.
-        string interimcheck = "Assets/WXlsxAssets".ToLower();
+        string sheetFolder = "Assets/WXlsxAssets".ToLower();
         string subfix = ".asset.bundle";
         // The indexer throws KeyNotFoundException if no manifest was registered for the Resources
         // project.
         var manifest = WEntry.instance.GetLogic<WMainfestPool>().project2manifest[EResourcesProject.Resources];
         if (manifest != null)
         {
-            foreach (var var in WEntry.instance.GetManager<WPoolManager>().GetLogic<WMainfestPool>().manifest2allbundlenames[manifest])
+            foreach (var bundleName in WEntry.instance.GetManager<WPoolManager>().GetLogic<WMainfestPool>().manifest2allbundlenames[manifest])
             {
-                if (var.Contains(interimcheck) && var.EndsWith(subfix))
-                    WEntry.instance.GetLogic<WSheetDataPool>().GetObjectNoSync(WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + var);
+                if (bundleName.Contains(sheetFolder) && bundleName.EndsWith(subfix))
+                    WEntry.instance.GetLogic<WSheetDataPool>().GetObjectNoSync(WTools.GetAssetPathPrefix(EResourcesProject.Resources) + "/" + bundleName);
             }
         }
     }

@@ -31,25 +31,25 @@ public class WLoadingState : WGameState
     public LoadingStateArgs stateArgs { get { return _loadingStateArgs; } }
     public override bool Enter(WState preState, StateArgs stateArgs)
     {
-        bool flag = true;
-        LoadingStateArgs temp = stateArgs as LoadingStateArgs;
+        bool isValidArgs = true;
+        LoadingStateArgs loadingArgs = stateArgs as LoadingStateArgs;
         // Both a loader and nextStateType are required; without them entry fails through
         // DelayCompleteCallBack.
-        if (temp == null || temp.loader == null)
+        if (loadingArgs == null || loadingArgs.loader == null)
         {
             Debug.LogError("Loading状态参数异常，无法进入Loading!");
-            flag = false;
+            isValidArgs = false;
         }
-        if (flag && temp.nextStateType == null)
+        if (isValidArgs && loadingArgs.nextStateType == null)
         {
             Debug.LogError("Loading结束后的状态为空，无法进入Loading状态!");
-            flag = false;
+            isValidArgs = false;
         }
-        if (flag)
+        if (isValidArgs)
         {
             if (base.Enter(preState, stateArgs))
             {
-                _loadingStateArgs = temp;
+                _loadingStateArgs = loadingArgs;
                 WEntry.instance.GetManager<WUIManager>().OpenPanel<LoadingPanel>();
                 Resources.UnloadUnusedAssets();
                 // The loader starts on the first DoUpdate in the Doing phase, not here.

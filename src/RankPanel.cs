@@ -18,7 +18,7 @@ public class RankPanel:AnimatorPanel
     /// Overwritten with the total content height once rows exist. For example, 7 rows of 150 give
     /// 1050.
     /// </summary>
-    private float _itemHeight = 150;
+    private float _contentHeight = 150;
     /// <summary>
     /// Flips per row for alternating backgrounds. It is not reset on close, so the first row's
     /// shade can change between opens.
@@ -105,8 +105,8 @@ public class RankPanel:AnimatorPanel
         if (_itemList.Count > 0)
         {
             // Assumes every row has the height of the first one.
-            _itemHeight = _itemList.Count * _itemList[0].rectTf.sizeDelta.y;
-            _content_rect.sizeDelta = new Vector2(_content_rect.sizeDelta.x, _itemHeight);
+            _contentHeight = _itemList.Count * _itemList[0].rectTf.sizeDelta.y;
+            _content_rect.sizeDelta = new Vector2(_content_rect.sizeDelta.x, _contentHeight);
         }
     }
 

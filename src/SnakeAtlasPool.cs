@@ -14,9 +14,9 @@ public class SnakeAtlasPool : WAtlasPool
 
     public SnakeAtlasPool() { }
 
-    protected override void OnAssetLoadBack(string interim, Object asset)
+    protected override void OnAssetLoadBack(string shortPath, Object asset)
     {
-        base.OnAssetLoadBack(interim, asset);
+        base.OnAssetLoadBack(shortPath, asset);
 
         if (asset is GameObject)
         {
@@ -34,7 +34,7 @@ public class SnakeAtlasPool : WAtlasPool
                     Debug.LogWarning("重名的UGUI图集?" + asset.name);
             }
             else
-                Debug.LogError("图集 " + interim + " 加载完成，但是没有图集UGUIAtlas组件!");
+                Debug.LogError("图集 " + shortPath + " 加载完成，但是没有图集UGUIAtlas组件!");
         }
     }
 

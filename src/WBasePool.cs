@@ -140,7 +140,7 @@ public abstract class WBasePool : WLogic
         }
     }
 
-    protected virtual void OnAssetLoadBack(string interim, UnityEngine.Object asset)
+    protected virtual void OnAssetLoadBack(string shortPath, UnityEngine.Object asset)
     {
 
     }

@@ -35,20 +35,20 @@ public class WMainfestPool : WNoneInstancePool
         }
     }
 
-    protected override void OnAssetLoadBack(string interim, Object asset)
+    protected override void OnAssetLoadBack(string shortPath, Object asset)
     {
-        base.OnAssetLoadBack(interim, asset);
+        base.OnAssetLoadBack(shortPath, asset);
         AssetBundleManifest manifest = asset as AssetBundleManifest;
         foreach (var kv in project2manifestPath)
         {
             // A failed load leaves null for the project (LaunchLoader checks for it).
-            if (kv.Value == interim)
+            if (kv.Value == shortPath)
             {
                 project2manifest[kv.Key] = manifest;
                 if (manifest != null)
                 {
                     manifest2allbundlenames[manifest] = manifest.GetAllAssetBundles();
-                    _ignorePathListWhenClean.Add(interim);
+                    _ignorePathListWhenClean.Add(shortPath);
                 }
             }
         }

@@ -268,28 +268,28 @@ public abstract class WMultInstancePool : WNoneInstancePool
     /// When a GameObject asset finishes loading, the pending preload count is used to build that
     /// many idle instances.
     /// </summary>
-    protected override void OnAssetLoadBack(string interim, UnityEngine.Object asset)
+    protected override void OnAssetLoadBack(string shortPath, UnityEngine.Object asset)
     {
-        base.OnAssetLoadBack(interim, asset);
-        if (_path2Asset.ContainsKey(interim))
+        base.OnAssetLoadBack(shortPath, asset);
+        if (_path2Asset.ContainsKey(shortPath))
         {
             if (asset is GameObject)
             {
-                if (_path2PreLoadCount.ContainsKey(interim))
+                if (_path2PreLoadCount.ContainsKey(shortPath))
                 {
-                    if (!_path2PoolObjectDict.ContainsKey(interim))
+                    if (!_path2PoolObjectDict.ContainsKey(shortPath))
                     {
-                        _path2PoolObjectDict.Add(interim, new List<WMultPoolObject>());
+                        _path2PoolObjectDict.Add(shortPath, new List<WMultPoolObject>());
                     }
-                    uint tempCount = _path2PreLoadCount[interim];
+                    uint tempCount = _path2PreLoadCount[shortPath];
                     WMultPoolObject temppoolObj;
                     for (int i = 0; i < tempCount; i++)
                     {
-                        temppoolObj = CreatePoolObject(interim, UnityEngine.Object.Instantiate(asset) as GameObject);
+                        temppoolObj = CreatePoolObject(shortPath, UnityEngine.Object.Instantiate(asset) as GameObject);
                         temppoolObj.gameobject.transform.SetParent(_instanceRoot.transform);
-                        _path2PoolObjectDict[interim].Add(temppoolObj);
+                        _path2PoolObjectDict[shortPath].Add(temppoolObj);
                     }
-                    _path2PreLoadCount.Remove(interim);
+                    _path2PreLoadCount.Remove(shortPath);
                 }
             }
             else if (asset != null)

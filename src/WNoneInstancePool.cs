@@ -152,11 +152,11 @@ public abstract class WNoneInstancePool : WBasePool
     /// <summary>
     /// The asset is in: stored (null for a failed load) for DoUpdate to hand out.
     /// </summary>
-    protected override void OnAssetLoadBack(string interim, UnityEngine.Object asset)
+    protected override void OnAssetLoadBack(string shortPath, UnityEngine.Object asset)
     {
-        base.OnAssetLoadBack(interim, asset);
-        _inLoadingAssets.Remove(interim);
-        _path2Asset[interim] = asset;
+        base.OnAssetLoadBack(shortPath, asset);
+        _inLoadingAssets.Remove(shortPath);
+        _path2Asset[shortPath] = asset;
     }
 
     /// <summary>

@@ -68,10 +68,10 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     /// </summary>
     public T GetRowData(uint key)
     {
-        T result = (T)((object)null);
+        T result;
         // The uint key is cast to int, so values above int.MaxValue wrap to negative keys.
         this.key2RowDataDict.TryGetValue((int)key, out result);
-        if ((object)result == null && key != 0u)
+        if (result == null && key != 0u)
         {
             Debug.LogWarning("can't fing id:" + key + " in staticdata:" + this.GetType());
         }
@@ -83,9 +83,9 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     /// </summary>
     public T GetRowData(int key)
     {
-        T result = (T)((object)null);
+        T result;
         this.key2RowDataDict.TryGetValue(key, out result);
-        if ((object)result == null && key != 0)
+        if (result == null && key != 0)
         {
             Debug.LogWarning("can't fing id:" + key + " in staticdata:" + this.GetType());
         }
@@ -158,8 +158,8 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     {
         try
         {
-            string arg = Convert.ToString(s);
-            return !string.IsNullOrEmpty(arg) && !(arg == "0");
+            string text = Convert.ToString(s);
+            return !string.IsNullOrEmpty(text) && !(text == "0");
         }
         catch
         {
@@ -217,7 +217,7 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     /// </summary>
     public virtual Color GetColor(object arg,string separator1 = null,string separator2 = null)
     {
-        Color white = Color.white;
+        Color color = Color.white;
         string text = Convert.ToString(arg);
         if (string.IsNullOrEmpty(text) || text.Equals("0"))
         {
@@ -226,12 +226,12 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
         string[] array = text.Split(separator1.ToCharArray());
         if (array.Length != 3)
         {
-            return white;
+            return color;
         }
-        white.r = this.GetFloat(array[0], null, null) / 255f;
-        white.g = this.GetFloat(array[1], null, null) / 255f;
-        white.b = this.GetFloat(array[2], null, null) / 255f;
-        return white;
+        color.r = this.GetFloat(array[0], null, null) / 255f;
+        color.g = this.GetFloat(array[1], null, null) / 255f;
+        color.b = this.GetFloat(array[2], null, null) / 255f;
+        return color;
     }
 
     /// <summary>
@@ -313,22 +313,21 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     {
         List<BaseByteList> list = new List<BaseByteList>();
         string text = Convert.ToString(arg);
-        string[] array = text.Split(separator1.ToCharArray());
-        for (int i = 0; i < array.Length; i++)
+        string[] groups = text.Split(separator1.ToCharArray());
+        for (int i = 0; i < groups.Length; i++)
         {
             // An empty group is still added, as an empty inner list, so the group count matches
             // the separator1 parts.
-            string[] array2 = array[i].Split(separator2.ToCharArray());
-            BaseByteList item;
-            item = new BaseByteList();
+            string[] values = groups[i].Split(separator2.ToCharArray());
+            BaseByteList item = new BaseByteList();
             item.list = new List<byte>();
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < values.Length; j++)
             {
-                if (string.IsNullOrEmpty(array2[j]))
+                if (string.IsNullOrEmpty(values[j]))
                 {
                     continue;
                 }
-                item.list.Add(this.GetByte(array2[j], null, null));
+                item.list.Add(this.GetByte(values[j], null, null));
             }
             list.Add(item);
         }
@@ -343,20 +342,19 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     {
         List<BaseIntList> list = new List<BaseIntList>();
         string text = Convert.ToString(arg);
-        string[] array = text.Split(separator1.ToCharArray());
-        for (int i = 0; i < array.Length; i++)
+        string[] groups = text.Split(separator1.ToCharArray());
+        for (int i = 0; i < groups.Length; i++)
         {
-            string[] array2 = array[i].Split(separator2.ToCharArray());
-            BaseIntList item;
-            item = new BaseIntList();
+            string[] values = groups[i].Split(separator2.ToCharArray());
+            BaseIntList item = new BaseIntList();
             item.list = new List<int>();
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < values.Length; j++)
             {
-                if (string.IsNullOrEmpty(array2[j]))
+                if (string.IsNullOrEmpty(values[j]))
                 {
                     continue;
                 }
-                item.list.Add(this.GetInt32(array2[j], null, null));
+                item.list.Add(this.GetInt32(values[j], null, null));
             }
             list.Add(item);
         }
@@ -371,20 +369,19 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     {
         List<BaseStringList> list = new List<BaseStringList>();
         string text = Convert.ToString(arg);
-        string[] array = text.Split(separator1.ToCharArray());
-        for (int i = 0; i < array.Length; i++)
+        string[] groups = text.Split(separator1.ToCharArray());
+        for (int i = 0; i < groups.Length; i++)
         {
-            string[] array2 = array[i].Split(separator2.ToCharArray());
-            BaseStringList item;
-            item = new BaseStringList();
+            string[] values = groups[i].Split(separator2.ToCharArray());
+            BaseStringList item = new BaseStringList();
             item.list = new List<string>();
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < values.Length; j++)
             {
-                if (string.IsNullOrEmpty(array2[j]))
+                if (string.IsNullOrEmpty(values[j]))
                 {
                     continue;
                 }
-                item.list.Add(this.GetString(array2[j], null, null));
+                item.list.Add(this.GetString(values[j], null, null));
             }
             list.Add(item);
         }
@@ -398,20 +395,19 @@ public abstract class WSheetData<T> : ScriptableObject where T : WRowData ,new()
     {
         List<BaseFloatList> list = new List<BaseFloatList>();
         string text = Convert.ToString(arg);
-        string[] array = text.Split(separator1.ToCharArray());
-        for (int i = 0; i < array.Length; i++)
+        string[] groups = text.Split(separator1.ToCharArray());
+        for (int i = 0; i < groups.Length; i++)
         {
-            string[] array2 = array[i].Split(separator2.ToCharArray());
-            BaseFloatList item;
-            item = new BaseFloatList();
+            string[] values = groups[i].Split(separator2.ToCharArray());
+            BaseFloatList item = new BaseFloatList();
             item.list = new List<float>();
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < values.Length; j++)
             {
-                if (string.IsNullOrEmpty(array2[j]))
+                if (string.IsNullOrEmpty(values[j]))
                 {
                     continue;
                 }
-                item.list.Add(this.GetFloat(array2[j], null, null));
+                item.list.Add(this.GetFloat(values[j], null, null));
             }
             list.Add(item);
         }

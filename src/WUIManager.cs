@@ -279,7 +279,7 @@ public class WUIManager : WLogicManager
         }
 		
 	}
-	void OnPanelPreLoadBack(string interim,object[] args){
+	void OnPanelPreLoadBack(string shortPath,object[] args){
 		if (args != null && args.Length != 0 && args[0] is WPanel) {
 			PreloadPanelAsset ((WPanel)args [0]);
 		} else {

@@ -26,14 +26,14 @@ public sealed class WVeriftCacheState:WGameState
 	private bool _isFullUpdateFromRemote = true;
 
 	//包体内工程资源版本号对照字典
-	private Dictionary<EResourcesProject, AssetsVersionInfo>  _packWWW2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
+	private Dictionary<EResourcesProject, AssetsVersionInfo>  _packProject2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
 	//包体内工程资源WWW资源对应工程的类型字典
 	private Dictionary<UnityEngine.WWW, EResourcesProject> _packWWW2ProjectDict = new Dictionary<UnityEngine.WWW, EResourcesProject>();
 	//包体内工程资源清单字典
 	private Dictionary<EResourcesProject, AssetBundleManifest> _packProject2ManifestDict = new Dictionary<EResourcesProject, AssetBundleManifest>();
 
 	//远程服务器工程资源版本号对照字典
-	private Dictionary<EResourcesProject, AssetsVersionInfo>  _remoteWWW2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
+	private Dictionary<EResourcesProject, AssetsVersionInfo>  _remoteProject2VersionInfo = new Dictionary<EResourcesProject, AssetsVersionInfo>();
 	//远程服务器工程资源WWW资源对应工程的类型字典
 	private Dictionary<UnityEngine.WWW, EResourcesProject> _remoteWWW2ProjectDict = new Dictionary<UnityEngine.WWW, EResourcesProject>();
 	//远程服务器工程资源清单字典
@@ -154,12 +154,12 @@ public sealed class WVeriftCacheState:WGameState
 								Debug.LogError("内嵌资源版本信息读取失败,url " + _inChachingWWWList[i].url);
 								// A null entry is kept on purpose so the access check below fails
 								// for this project instead of passing silently.
-								_packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]],null);
+								_packProject2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]],null);
 							}
 							else
 							{
 								Debug.Log("内嵌资源版本信息 " + _packWWW2ProjectDict[_inChachingWWWList[i]] + " supportMinVersionCode " + tempInfos[0].supportMinVersionCode);
-								_packWWW2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]],tempInfos[0]);
+								_packProject2VersionInfo.Add(_packWWW2ProjectDict[_inChachingWWWList[i]],tempInfos[0]);
 							}
 						}
 						else
@@ -182,7 +182,7 @@ public sealed class WVeriftCacheState:WGameState
 				{
 					bool isAccess = true;
 
-					foreach(var v in _packWWW2VersionInfo.Values)
+					foreach(var v in _packProject2VersionInfo.Values)
 					{
 						// Any null version info rejects the pack; the !isAccess test also stops
 						// the loop once an earlier project has failed.
@@ -197,36 +197,36 @@ public sealed class WVeriftCacheState:WGameState
 						// "1.2.0" is a mismatch.
 						if(supportMinVersionCodes.Length == _currentPackVersionCodes.Count)
 						{
-							List<int> ss = new List<int>();
-							int c;
+							List<int> minVersionCodes = new List<int>();
+							int code;
 							for(int i = 0,imax = supportMinVersionCodes.Length;i < imax;i ++)
 							{
 								
-								if(int.TryParse(supportMinVersionCodes[i],out c))
+								if(int.TryParse(supportMinVersionCodes[i],out code))
 								{
-									ss.Add(c);
+									minVersionCodes.Add(code);
 								}
 								else
 								{
-									ss.Clear();
+									minVersionCodes.Clear();
 									break;
 								}
 							}
 
-							if(ss.Count == _currentPackVersionCodes.Count)
+							if(minVersionCodes.Count == _currentPackVersionCodes.Count)
 							{
 								// Lexicographic compare from the most significant part: minimum
 								// 1.3.0 against app 1.2.9 fails at the second part, while 1.1.9
 								// passes at the second part without looking further.
 								for(int i = 0,imax = _currentPackVersionCodes.Count;i < imax;i++)
 								{
-									if(ss[i] > _currentPackVersionCodes[i])
+									if(minVersionCodes[i] > _currentPackVersionCodes[i])
 									{
 										isAccess = false;
 										Debug.LogError("内嵌资源包不支持当前版本应用程序!");
 										break;
 									}
-									if(ss[i] < _currentPackVersionCodes[i])
+									if(minVersionCodes[i] < _currentPackVersionCodes[i])
 									{
 										break;
 									}
@@ -421,12 +421,12 @@ public sealed class WVeriftCacheState:WGameState
 								Debug.LogError("远程资源版本信息读取失败,url " + _inChachingWWWList[i].url);
 								// Same null-entry rule as the built-in check: an unreadable server
 								// version info blocks the remote update.
-								_remoteWWW2VersionInfo.Add(_remoteWWW2ProjectDict[_inChachingWWWList[i]],null);
+								_remoteProject2VersionInfo.Add(_remoteWWW2ProjectDict[_inChachingWWWList[i]],null);
 							}
 							else
 							{
 								Debug.Log("远程资源版本信息 " + _remoteWWW2ProjectDict[_inChachingWWWList[i]] + " supportMinVersionCode " + tempInfos[0].supportMinVersionCode);
-								_remoteWWW2VersionInfo.Add(_remoteWWW2ProjectDict[_inChachingWWWList[i]],tempInfos[0]);
+								_remoteProject2VersionInfo.Add(_remoteWWW2ProjectDict[_inChachingWWWList[i]],tempInfos[0]);
 							}
 						}
 						else
@@ -447,7 +447,7 @@ public sealed class WVeriftCacheState:WGameState
 				{
 					bool isAccess = true;
 
-					foreach(var v in _remoteWWW2VersionInfo.Values)
+					foreach(var v in _remoteProject2VersionInfo.Values)
 					{
 						if(v == null || !isAccess)
 						{
@@ -458,32 +458,32 @@ public sealed class WVeriftCacheState:WGameState
 						string[] supportMinVersionCodes = v.supportMinVersionCode.Split('.');
 						if(supportMinVersionCodes.Length == _currentPackVersionCodes.Count)
 						{
-							List<int> ss = new List<int>();
-							int c;
+							List<int> minVersionCodes = new List<int>();
+							int code;
 							for(int i = 0,imax = supportMinVersionCodes.Length;i < imax;i ++)
 							{
-								if(int.TryParse(supportMinVersionCodes[i],out c))
+								if(int.TryParse(supportMinVersionCodes[i],out code))
 								{
-									ss.Add(c);
+									minVersionCodes.Add(code);
 								}
 								else
 								{
-									ss.Clear();
+									minVersionCodes.Clear();
 									break;
 								}
 							}
 
-							if(ss.Count == _currentPackVersionCodes.Count)
+							if(minVersionCodes.Count == _currentPackVersionCodes.Count)
 							{
 								for(int i = 0,imax = _currentPackVersionCodes.Count;i < imax;i++)
 								{
-									if(ss[i] > _currentPackVersionCodes[i])
+									if(minVersionCodes[i] > _currentPackVersionCodes[i])
 									{
 										isAccess = false;
 										Debug.LogError("远程资源包不支持当前版本应用程序!");
 										break;
 									}
-									if(ss[i] < _currentPackVersionCodes[i])
+									if(minVersionCodes[i] < _currentPackVersionCodes[i])
 									{
 										break;
 									}
