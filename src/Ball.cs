@@ -374,9 +374,8 @@ public class Ball : SnakeEntity
     }
 
     public void AddHitEffect() {
-        WEffect value = new WEffect(rowData.hiteffect, transform);
         // Effects are stored on the root so its DoUpdate advances them and Start can clear them.
-        rootBall._allHitEffectList.Add(value);
+        rootBall._allHitEffectList.Add(new WEffect(rowData.hiteffect, transform));
     }
     /// <summary>
     /// 显示等待显示的小球

@@ -30,7 +30,7 @@ public class BallFollowState : BallState
     {
         if (ball != null && ball.gamingCamera != null)
         {
-            var crtScene = ball.ownerScene as SnakeScene;
+            var crtScene = ball.ownerScene;
             if (crtScene != null)
             {
                 if (base.Enter(preState, stateArgs))

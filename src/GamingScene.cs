@@ -751,7 +751,7 @@ public class GamingScene : SnakeScene
             return;
         }
         endRow = Mathf.Min(_createRowCount + 1, endRow);
-        List<Block> dicList = new List<Block>();
+        List<Block> dicList;
         for (int i = startRow; i < endRow; i++)
         {
             if (_row2BlockDict.TryGetValue(i, out dicList))

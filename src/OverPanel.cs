@@ -92,8 +92,6 @@ public class OverPanel:AnimatorPanel
         {
             clock -= Time.deltaTime;
             // With time 5 and clock 2.3, the fill is 0.46 and the label shows 3.
-            var progress = clock / time;
-
             _timeProcess_img.fillAmount = clock / time;
             _timeCounter_text.text = Mathf.CeilToInt(clock).ToString();
             if (clock <= 0)
@@ -176,7 +174,7 @@ public class OverPanel:AnimatorPanel
         //显示评分图标
         if(MagicSDKUtil.NeedToShowRateBoard())
         {
-                ((WUIManager)WEntry.instance.GetManager<SnakeUIManager>()).OpenPanel<RatePanel>(null);
+                WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<RatePanel>(null);
         }
         
         _relive_obj.SetActive(false);
@@ -240,6 +238,6 @@ public class OverPanel:AnimatorPanel
         Close();
         hasReliveChance = true;
         WEntry.instance.GetManager<WAudioManager>().Play(10006);
-        ((WUIManager)WEntry.instance.GetManager<SnakeUIManager>()).OpenPanel<HomePanel>(null);
+        WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<HomePanel>(null);
     }
 }

@@ -50,7 +50,7 @@ public class RatePanel : AnimatorPanel
         // The rate request is made before closing, then the thank-you panel follows.
         MagicSDKUtil.RateUs();
         Close();
-        ((WUIManager)WEntry.instance.GetManager<SnakeUIManager>()).OpenPanel<ThankPanel>(null);
+        WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<ThankPanel>(null);
     }
 
     private void OnEmailButton(GameObject obj)
@@ -58,7 +58,7 @@ public class RatePanel : AnimatorPanel
         WEntry.instance.GetManager<WAudioManager>().Play(10006);
         SendEmail.SendEmailToUS();
         Close();
-        ((WUIManager)WEntry.instance.GetManager<SnakeUIManager>()).OpenPanel<ThankPanel>(null);
+        WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<ThankPanel>(null);
     }
 
     /// <summary>

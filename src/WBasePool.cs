@@ -111,8 +111,7 @@ public abstract class WBasePool : WLogic
     {
         if (asset != null)
         {
-            Dictionary<string, UnityEngine.Object>.KeyCollection keys = _path2Asset.Keys;
-            foreach (string key in keys)
+            foreach (string key in _path2Asset.Keys)
             {
                 if (_path2Asset[key] == asset)
                 {

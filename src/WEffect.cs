@@ -18,7 +18,7 @@ public class WEffect : WGameObject
     /// </summary>
     public WEffect(int key, Transform parent = null, WMultInstancePool pool = null) : base(pool == null ? WEntry.instance.GetLogic<WEffectPool>() : pool, parent)
     {
-        _rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>().GetRowData(key) as EffectRowData;
+        _rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<EffectSheetData>().GetRowData(key);
         if (_rowData != null)
         {
             LoadGameObject(_rowData.resPath);

@@ -109,9 +109,7 @@ public class WEntry : MonoBehaviour {
 
         if (string.IsNullOrEmpty(www.error))
         {
-            string str = Encoding.UTF8.GetString(www.bytes);
-
-            ClientConfig.Init(str);
+            ClientConfig.Init(Encoding.UTF8.GetString(www.bytes));
 
         }
         else

@@ -525,8 +525,6 @@ public sealed class WVeriftCacheState:WGameState
 					{
 						if(string.IsNullOrEmpty(_inChachingWWWList[i].error))
 						{
-							// folderName is computed but not read afterwards.
-							string folderName = Path.GetFileNameWithoutExtension(_inChachingWWWList[i].url);
 
 
 							AssetBundleManifest[] tempManifests = _inChachingWWWList[i].assetBundle.LoadAllAssets<AssetBundleManifest>();
