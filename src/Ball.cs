@@ -165,12 +165,12 @@ public class Ball : SnakeEntity
             transform.SetParent(pass.canvas.transform);
             _uiComponent = new BallUIComponent(this);
             _uiComponent.num_text.text = nodeLength.ToString();
-            WTools.SetLayer(transform.gameObject, 11, true);
+            WTools.SetLayer(transform.gameObject, LDefine.Layer_SnakeHeader, true);
         }
         else
         {
             transform.SetParent(_parentBall.transform.parent);
-            WTools.SetLayer(transform.gameObject, 12, true);
+            WTools.SetLayer(transform.gameObject, LDefine.Layer_SnakeBody, true);
         }
        
        

@@ -40,9 +40,9 @@ public class Block : Obstacle
     /// <summary>
     /// Blocks always use obstacle row 10001.
     /// </summary>
-    public Block(int row,int column, SnakeScene pass):base (row,column,10001, pass) {
+    public Block(int row,int column, SnakeScene pass):base (row,column,LDefine.BLOCK_OBSTACLE_ID, pass) {
 
-        WTools.SetLayer(transform.gameObject, 8, true);
+        WTools.SetLayer(transform.gameObject, LDefine.Layer_Block, true);
         // InitGameObject colours the block during the base constructor, while num is still 0.
         _uiInfo = new BlockUIComponent(this);
     }

@@ -43,14 +43,14 @@ public class GamingCamera : WCamera
         _leftWall.transform.SetParent(transform);
         // Each wall sits just outside the visible edge, with its inner face on the edge.
         _leftWall.transform.localPosition = Vector3.left * (_view_rect.width / 2 + _leftWall.size.x / 2);
-        _leftWall.gameObject.layer = 9;
+        _leftWall.gameObject.layer = LDefine.Layer_Wall;
 
         _rightWall = (new GameObject("右边刀砍不动的墙")).AddComponent<BoxCollider2D>();
         _rightWall.size = new Vector2(0.2f, _view_rect.height);
         _rightWall.transform.SetParent(transform);
         // Uses the left wall's width, which is the same 0.2, so the walls mirror each other.
         _rightWall.transform.localPosition = Vector3.right * (_view_rect.width / 2 + _leftWall.size.x / 2);
-        _rightWall.gameObject.layer = 9;
+        _rightWall.gameObject.layer = LDefine.Layer_Wall;
         #endregion
     }
 

@@ -273,7 +273,7 @@ public class GamingScene : SnakeScene
                             }
                             Wall wall;
                             for(int i = 0; i < wallNum; i++){
-                                wall = new Wall (_createRowCount, columnList[i], wallHeight, 10002, this);
+                                wall = new Wall (_createRowCount, columnList[i], wallHeight, LDefine.WALL_OBSTACLE_ID, this);
                                 wall.transform.SetParent (_3dCanvas.transform, true);
                                 _allEntityList.Add (wall);
                             }
@@ -460,7 +460,7 @@ public class GamingScene : SnakeScene
                                 if (propKey == -1)
                                 {
                                     prop = new GrowProp(proRow, proColum, propValues[i], _playerBall.rowData.key, this);
-                                }else if (propKey == 20001)
+                                }else if (propKey == LDefine.COIN_PROP_ID)
                                 {
                                     prop = new CoinProp(proRow, proColum, propValues[i], propKey, this);
                                 }

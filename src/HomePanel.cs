@@ -102,13 +102,13 @@ public class HomePanel : AnimatorPanel
         base.OnPressBack();
         // Back on the home screen asks the SDK to show its exit prompt rather than closing a
         // panel.
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         MagicSingleton<MagicSdk>.Instance.ShowExit();
     }
     //打开游戏按钮
     private void OnPlayGame(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         // Home closes before the game starts so it is not left under the game panel.
         Close();
         WEntry.instance.GetLogic<GamingScene>().Start(true);
@@ -126,25 +126,25 @@ public class HomePanel : AnimatorPanel
     //打开设置按钮
     private void OnOpenSetting(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<OptionsPanel>();
     }
     //打开排行榜
     private void OnOpenRank(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<RankPanel>();
     }
     //打开商店
     private void OnOpenStore(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<ShopPanel>();
     }
     //打开评分界面
     private void OnRateGame(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<RatePanel>();
     }
     /// <summary>

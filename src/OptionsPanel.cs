@@ -101,12 +101,12 @@ public class OptionsPanel : AnimatorPanel
             WEntry.instance.GetManager<WAudioManager>().music_volume = 1;
         }
         // The click sound plays after the change, so it is heard only if effects are on.
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
     }
     private void OnSound(GameObject obj)
     { 
         // Here the click plays before the toggle, so turning effects off still plays it once.
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         if (WEntry.instance.GetManager<WAudioManager>().effect_volume > 0)
         {
            _sound_img.sprite = _btn_off ;
@@ -121,7 +121,7 @@ public class OptionsPanel : AnimatorPanel
     private void OnClose(GameObject obj)
     {
         Close();
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
     }
     /// <summary>
     /// 打开游戏演示

@@ -199,7 +199,7 @@ public class OverPanel:AnimatorPanel
     private void OnRestart(GameObject obj)
     {
         Close();
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         DataRecord.PlayTimeTrack++;
         WEntry.instance.GetManager<SnakeSceneManager>().GetLogic<GamingScene>().Start(true);
         MagicSingleton<MagicSdk>.Instance.onEvent("Game_start");
@@ -210,7 +210,7 @@ public class OverPanel:AnimatorPanel
         if (DataRecord.Coins >= 100)
         {
             Close();
-            WEntry.instance.GetManager<WAudioManager>().Play(10006);
+            WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
             // Only one revive per run: the next ReliveGame call skips straight to restart.
             hasReliveChance = false;
             clock = -1;
@@ -223,7 +223,7 @@ public class OverPanel:AnimatorPanel
 	{
         Close();
         MagicSingleton<MagicSdk>.Instance.onEvent("Shop_video");
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         hasReliveChance = false;
         willShowVideo = true;
         clock = -1;
@@ -237,7 +237,7 @@ public class OverPanel:AnimatorPanel
     {
         Close();
         hasReliveChance = true;
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<HomePanel>(null);
     }
 }

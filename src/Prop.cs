@@ -25,7 +25,7 @@ public abstract class Prop : SnakeEntity
         }
     }
     public Prop(int row, int column, int length,int key, SnakeScene pass):base(row,column,pass) {
-        WTools.SetLayer(transform.gameObject, 10, true);
+        WTools.SetLayer(transform.gameObject, LDefine.Layer_Prop, true);
         _length = length;
         _rowData = WEntry.instance.GetLogic<WSheetDataPool>().GetSheet<PropSheetData>().GetRowData(key);
         if (_rowData != null) { 

@@ -53,7 +53,7 @@ public class RankPanel:AnimatorPanel
         base.Open(args);
         // Reads at most 20 entries and stops at the first zero, so zero scores and anything after
         // them are not listed.
-        for (int i = 0; i < 20; ++i)
+        for (int i = 0; i < DataRecord.SCORE_RECORD_COUNT; ++i)
         {
             if (DataRecord.BestScoreArray[i] == 0)
             {
@@ -96,7 +96,7 @@ public class RankPanel:AnimatorPanel
 
     private void OnClose(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         Close();
     }
 

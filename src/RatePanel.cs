@@ -46,7 +46,7 @@ public class RatePanel : AnimatorPanel
     private void OnRateButton(GameObject obj)
     {
         Debug.Log("成功调用OnRateGame");
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         // The rate request is made before closing, then the thank-you panel follows.
         MagicSDKUtil.RateUs();
         Close();
@@ -55,7 +55,7 @@ public class RatePanel : AnimatorPanel
 
     private void OnEmailButton(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         SendEmail.SendEmailToUS();
         Close();
         WEntry.instance.GetManager<SnakeUIManager>().OpenPanel<ThankPanel>(null);
@@ -66,7 +66,7 @@ public class RatePanel : AnimatorPanel
     /// </summary>
     private void OnBackButton(GameObject obj)
     { 
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         Close();
     }
 }

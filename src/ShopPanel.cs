@@ -103,7 +103,7 @@ public class ShopPanel : AnimatorPanel
 
     private void OnClose(GameObject obj)
     {
-        WEntry.instance.GetManager<WAudioManager>().Play(10006);
+        WEntry.instance.GetManager<WAudioManager>().Play(LDefine.BUTTON_AUDIO_ID);
         Close();
     }
 

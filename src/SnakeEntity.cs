@@ -73,7 +73,7 @@ public abstract class SnakeEntity : WEntity
         }
         // The object name carries the type and cell to make instances easy to tell apart.
         transform.gameObject.name = GetType().ToString() + "_" + this.row + "_" + this.column;
-        transform.gameObject.layer = 0;
+        transform.gameObject.layer = WDefine.Layer_Default;
 
     }
 

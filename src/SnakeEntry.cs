@@ -24,10 +24,10 @@ public class SnakeEntry : WEntry
         }
         // These four 2D pairs are the only collisions left on; a new interacting layer needs its
         // own line here.
-        Physics2D.IgnoreLayerCollision(11, 8, false);
-        Physics2D.IgnoreLayerCollision(11, 9, false);
-        Physics2D.IgnoreLayerCollision(11, 10, false);
-        Physics2D.IgnoreLayerCollision(12, 10, false);
+        Physics2D.IgnoreLayerCollision(LDefine.Layer_SnakeHeader, LDefine.Layer_Block, false);
+        Physics2D.IgnoreLayerCollision(LDefine.Layer_SnakeHeader, LDefine.Layer_Wall, false);
+        Physics2D.IgnoreLayerCollision(LDefine.Layer_SnakeHeader, LDefine.Layer_Prop, false);
+        Physics2D.IgnoreLayerCollision(LDefine.Layer_SnakeBody, LDefine.Layer_Prop, false);
         // Single touch only, so a second finger cannot fire a second press on the UI or game.
         Input.multiTouchEnabled = false;
         base.Start();

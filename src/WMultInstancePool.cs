@@ -36,7 +36,7 @@ public abstract class WMultInstancePool : WNoneInstancePool
     {
         if (gb != null)
         {
-            WTools.SetLayer(gb, 0, true);
+            WTools.SetLayer(gb, WDefine.Layer_Default, true);
         }
     }
 

@@ -14,7 +14,7 @@ public class Wall : Obstacle
             // wallSize.y 1, row 2 and height 3, the centre is at 3.5.
             this.transform.position = new Vector3(this.transform.position.x, ownerScene.sceneLoader.sceneRowData.wallSize.y * height / 2 + ownerScene.sceneLoader.sceneRowData.wallSize.y * row, this.transform.position.z);
         }
-        WTools.SetLayer(transform.gameObject, 9, true);
+        WTools.SetLayer(transform.gameObject, LDefine.Layer_Wall, true);
     }
 
     protected override void InitGameObject()
