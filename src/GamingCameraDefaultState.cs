@@ -1,12 +1,10 @@
 using UnityEngine;
 /// <summary>
 /// 游戏相机的默认状态
+/// Follows the player ball vertically with smoothing; x and z stay 0.
 /// </summary>
 public class GamingCameraDefaultState : WDefaultState
 {
-    /// <summary>
-    /// Follows the player ball vertically with smoothing; x and z stay 0.
-    /// </summary>
     private GamingScene _gamingScene;
     float speed = 2;
     Vector3 _targetPosition = Vector3.zero;

@@ -30,8 +30,7 @@ public class ItemRankComponent : WUIComponent
     public override void DoDestroy()
     {
         base.DoDestroy();
-        // Clears the medal, texts and rank offset so the row shows no leftover medal state when
-        // reused.
+        // Resets the medal, texts and rank offset so a reused row shows no leftover state.
         _medal_img.enabled = true;
         _rank_text.text = string.Empty;
         _score_text.text = string.Empty;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// This is the base for states run by a SnakeEntityState's machine and adds nothing of its own.
+/// This is the base for states run by a SnakeEntityMachine and adds nothing of its own.
 /// </summary>
 public abstract class SnakeEntityState : WEntityState
 {

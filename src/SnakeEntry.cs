@@ -47,8 +47,6 @@ public class SnakeEntry : WEntry
         AddManager<WMsgHandleManager>();
         AddManager<SnakeUIManager>();
         AddManager<SnakeSceneLoaderManager>();
-        // The order of AddManager calls is kept on purpose; the existing comment requires
-        // SnakeSceneManager to stay last.
         AddManager<SnakeSceneManager>();//场景管理器必需放在最后一个。SnakeSceneManager实现了所有逻辑接口
     }
 

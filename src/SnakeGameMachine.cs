@@ -7,7 +7,7 @@ public class SnakeGameMachine : WGameMachine
     public override void Initialize()
     {
         base.Initialize();
-        // GamingState is the only state this machine registers.
+        // Adds GamingState to the launch states the base machine registers.
         RegistState(new GamingState(this));
     }
 }

@@ -108,7 +108,7 @@ public enum PlayerPrefsKey
     LastAccount,
     LastPassWord,
     /// <summary>
-    /// Keys are probably stored by name, so renaming or reordering could lose saved player data.
+    /// Keys are stored by name (ToString()), so renaming one loses the data players saved under it.
     /// </summary>
     SlicePack_Quqlity_,
     SlicePack_Vip_AutoSlice,

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Keys are probably stored by their enum names, so renaming a member would orphan values players
-/// already saved.
+/// Keys are stored by their enum names (ToString()), so renaming a member would orphan values
+/// players already saved.
 /// </summary>
 public enum WPlayerPrefsKey
 {

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 
 /// <summary>
-/// Each field holds one attribute of a sheet row. The sample above shows the audio source format.
+/// Each field holds one attribute of a sheet row. The sample below shows the audio source format.
 /// </summary>
 [Serializable]
 public class AudioRowData : WRowData

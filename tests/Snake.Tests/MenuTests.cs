@@ -1,4 +1,4 @@
-// Menu tests (issue 7): shop, rank, options and help, daily gift, rate and the back key, driven by taps through the host.
+// Menu tests: shop, rank, options and help, daily gift, rate and the back key, driven by taps through the host.
 using System;
 using System.Linq;
 using UnityEngine;
