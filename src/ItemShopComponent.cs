@@ -41,10 +41,10 @@ public class ItemShopComponent : WUIComponent
 
     private List<Image> _ball_img_List = new List<Image>();
 
-    public ItemShopComponent(RectTransform rectTf_parent, BallRowData brd,bool showOnly = false) : base("item_shop_component", rectTf_parent)
+    public ItemShopComponent(RectTransform rectTf_parent, BallRowData ballRowData,bool showOnly = false) : base("item_shop_component", rectTf_parent)
     {
         _shopPanel = WEntry.instance.GetManager<SnakeUIManager>().GetPanel<ShopPanel>();
-        _ballRowData = brd;
+        _ballRowData = ballRowData;
         _key = _ballRowData.key;
         _price = _ballRowData.price;
 
