@@ -88,7 +88,7 @@ public class HelpPanel : WPanel
                 _text_content.text = ReadTextFromXML.getTextFromId(_textSheetData, 1000110005);
                 _img_helpExample.sprite = WEntry.instance.GetLogic<SnakeAtlasPool>().GetSprite(EAtlasType.helppic_atlas, "img_novice_guide_d");
                 _button_next.GetComponentInChildren<Text>().text = "Close";
-                _button_next.GetComponent<Image>().color = new Color(234f / 255, 35 / 255f, 94/ 255f, 1f); ;
+                _button_next.GetComponent<Image>().color = new Color(234f / 255, 35 / 255f, 94/ 255f, 1f);
                 break;
             default:
                 // Resume is called even when help was opened from options, where no pause was
